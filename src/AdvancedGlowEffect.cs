@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Copies each mesh under Target with EffectMaterial onto AssignLayer, leaving out objects named
+/// SkipName.
+/// </summary>
+public class AdvancedGlowEffect : MonoBehaviour
+{
+	public string SkipName;
+	public Transform Target;
+	public Material EffectMaterial;
+	public LayerMask AssignLayer;
+
+	void Start()
+	{
+		var items = Target.GetComponentsInChildren<MeshRenderer>();
+		foreach (var item in items)
+		{
+			if (item.gameObject.name == SkipName)
+				continue;
+			GameObject child = GameObject.Instantiate(item.gameObject);
+			child.GetComponent<MeshRenderer>().material = EffectMaterial;
+			child.layer = (int)AssignLayer;
+			// Passing false keeps the copy's local transform, so the copy lines up with its source
+			// only when this object matches Target.
+			child.transform.SetParent(transform, false);
+		}
+	}
+}

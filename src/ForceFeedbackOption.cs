@@ -1,0 +1,6 @@
+using UnityEngine;
+using fenladex;
+using UnityEngine.UI;
+
+public class ForceFeedbackOption : MonoBehaviour {
+}

@@ -1,0 +1,1 @@
+public class T{[Xunit.Fact] public void A(){}}

@@ -45,7 +45,10 @@ public class GameMenu : MonoBehaviour
         InstructionsButton.onClick.AddListener(() =>
         {
             StartCoroutine(CloseButton.GetComponent<ClosePanelButton>().Close());
-            Dependencies.Get<Instructions>().Restart();
+            if (fenladex.PlatformHelper.IsPC)
+                Dependencies.Get<InstructionsPC>().Restart();
+            else
+                Dependencies.Get<Instructions>().Restart();
         });
     }
 

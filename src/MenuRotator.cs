@@ -94,7 +94,7 @@ public class MenuRotator : MonoBehaviour
             }
 
 
-            if (t.Phase == TouchPhase.Canceled)
+            if (t.Phase == TouchPhase.Canceled || t.Phase == TouchPhase.Ended)
                 this.fingerId = -1;
 
 

@@ -30,7 +30,7 @@ public class PalletManager : MonoBehaviour, IMeventListener<Mevent>
 	/// </summary>
 	void Start()
 	{
-		if (Dependencies.Get<Persistent>().TimeTrialPath != TimeTrialPath.None)
+		if (Dependencies.Get<Persistent>().TimeTrialPath != TimeTrialPathId.None)
 		{
 			enabled = false;
 			GameObject[] list = GameObject.FindGameObjectsWithTag("PalletPosition");
@@ -116,7 +116,7 @@ public class PalletManager : MonoBehaviour, IMeventListener<Mevent>
 			{
 				// Each end skips the other so pickup and drop-off differ; from first skips the
 				// previous target.
-				from = GetPalletPos(-2, to);
+				from = GetPalletPos(0, to);
 				to = GetPalletPos(-1, from);
 			}
 			else

@@ -74,9 +74,8 @@ namespace fenladex
 
             body.centerOfMass = centerOfMassOffset.localPosition;
 
-            // Halved for two-wheel drive and quartered for four; ApplyDrive divides again per
-            // wheel.
-            engineTorque = FullTorqueOverAllWheels / (CarDriveType == CarDriveType.FourWheelDrive ? 4 : 2);
+            // ApplyDrive splits it over the driven wheels.
+            engineTorque = FullTorqueOverAllWheels;
 		}
 		
 		public void Move(float steering, float accel, float handbrake)

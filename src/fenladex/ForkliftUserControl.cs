@@ -81,7 +81,7 @@ namespace fenladex {
 				input.Throttle -= ThrottlePedal.Power;
 
 			// Stick up lowers the forks unless the ForkElevationReversal setting flips it.
-			input.ForkVertical = -ForkStick.Power * gameSettings.ForkElevationReversal;
+			input.ForkVertical = -ForkStick.Power * (float)gameSettings.ForkElevationReversal;
 		}
 
 		/// <summary>
@@ -103,6 +103,12 @@ namespace fenladex {
 		}
 
 		void PCInput () {
+			input.Steer = DampInput (input.Steer) + Input.GetAxis ("Horizontal");
+			input.Throttle = DampInput (input.Throttle) + Input.GetAxis ("Vertical");
+			input.Brake = DampInput (input.Brake) + Input.GetAxis ("Jump");
+			input.ForkVertical = DampInput (input.ForkVertical) - Input.GetAxis ("ForkVertical") * (float)gameSettings.ForkElevationReversal;
+			input.ForkSide = DampInput (input.ForkSide) + Input.GetAxis ("ForkSide");
+			input.Clamp ();
 		}
 
 		void FixedUpdate () {

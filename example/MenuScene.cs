@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using fenladex.gui;
+
+namespace Example
+{
+    /// <summary>The main menu: canvas with the Menu and its panel prefabs, the showcase forklift.</summary>
+    public static class MenuScene
+    {
+        public static void Build(bool demo)
+        {
+            var cam = Make.Obj("Main Camera", null, typeof(Camera));
+            cam.tag = "MainCamera";
+            cam.transform.position = new Vector3(0, 2.5f, -7);
+            cam.transform.LookAt(new Vector3(0, 1, 0));
+            cam.GetComponent<Camera>().fieldOfView = 50;
+            Make.Obj("EventSystem", null, typeof(EventSystem));
+            Make.Add<InitMenu>("InitMenu");
+
+            var canvas = Make.Obj("Canvas", null, typeof(RectTransform), typeof(Canvas));
+            canvas.tag = "Canvas";
+            var c = canvas.transform;
+            var logo = Make.Text("Logo", c, "Forklift");
+            logo.gameObject.AddComponent<Anim>();
+            Make.Text("BuildVersion", c).gameObject.AddComponent<BuildVersionLabel>();
+            if (demo)
+                Make.Text("KillSwitch", c).gameObject.AddComponent<KillSwitch>();
+            AudioBtn("MusicBtn", c, AudioButton.AudioGroup.Music);
+            AudioBtn("SoundBtn", c, AudioButton.AudioGroup.Sfx);
+
+            var menu = Make.Obj("Menu", c, typeof(RectTransform)).AddComponent<Menu>();
+            var m = menu.transform;
+            menu.PlayBtn = MenuBtn("PlayBtn", m, "Play");
+            menu.TimeTrialBtn = MenuBtn("TimeTrialBtn", m, "Time Trial");
+            menu.AchievementsBtn = MenuBtn("AchievementsBtn", m, "Achievements");
+            menu.SettingsBtn = MenuBtn("SettingsBtn", m, "Settings");
+            menu.CustomizeBtn = MenuBtn("CustomizeBtn", m, "Customize");
+            menu.MoreGamesBtn = MenuBtn("MoreGamesBtn", m, "More Games");
+            menu.AboutBtn = MenuBtn("AboutBtn", m, "About");
+            menu.GameCenterBtn = MenuBtn("GameCenterBtn", m, "Leaderboard");
+            menu.QuitBtn = MenuBtn("QuitBtn", m, "Quit");
+            menu.HideObjects = new List<GameObject> { logo.gameObject };
+
+            menu.AboutPanel = Panel("AboutPanel", "About");
+            Make.Text("Credits", menu.AboutPanel.transform, "A forklift game by Example Studio");
+            menu.AchievementsPanel = AchievementsPanel();
+            menu.SettingsPanel = SettingsPanel();
+            var selector = OptionSelectorPrefab();
+            menu.CustomizePanel = Panel("CustomizePanel", "Customize");
+            var customize = menu.CustomizePanel.AddComponent<CustomizePanel>();
+            customize.ButtonContainer = Make.Obj("Options", menu.CustomizePanel.transform, typeof(RectTransform)).transform;
+            customize.OptionSelectorPrefab = selector;
+            customize.UnlockButton = Make.Button("UnlockBtn", menu.CustomizePanel.transform, "Unlock");
+            customize.UnlockButton.gameObject.AddComponent<IAPButton>();
+            customize.UnlockButton.gameObject.AddComponent<Anim>();
+            menu.SettingsPanelPC = Panel("SettingsPanelPC", "Settings");
+            menu.SettingsPanelPC.AddComponent<SettingsPanelPC>();
+            Make.Add<GraphicsPanel>("Graphics", menu.SettingsPanelPC.transform);
+            Make.Add<ForceFeedbackOption>("ForceFeedback", menu.SettingsPanelPC.transform);
+            menu.CustomizePanelPC = Panel("CustomizePanelPC", "Customize");
+            var customizePC = menu.CustomizePanelPC.AddComponent<CustomizePanelPC>();
+            customizePC.ButtonContainer = Make.Obj("Options", menu.CustomizePanelPC.transform, typeof(RectTransform)).transform;
+            customizePC.OptionSelectorPrefab = selector;
+            customizePC.UnlockText = Make.Text("UnlockText", menu.CustomizePanelPC.transform);
+
+            Make.Obj("Subtitle", null, typeof(TextMesh)).AddComponent<RandomSubtitle>();
+            Customizing();
+            //TMP Showcase();
+        }
+
+        static Button MenuBtn(string name, Transform parent, string label)
+        {
+            var button = Make.Button(name, parent, label);
+            button.gameObject.AddComponent<Anim>();
+            return button;
+        }
+
+        static void AudioBtn(string name, Transform parent, AudioButton.AudioGroup type)
+        {
+            var button = Make.Button(name, parent);
+            var audio = button.gameObject.AddComponent<AudioButton>();
+            audio.Type = type;
+            audio.Icon = button.GetComponent<Image>();
+            audio.Icon.sprite = Icon(name + "On");
+            audio.OffStateSprite = Icon(name + "Off");
+        }
+
+        static Sprite Icon(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>A panel prefab with a title and a close button.</summary>
+        static GameObject Panel(string name, string title)
+        {
+            var go = Systems.PanelPrefab(name);
+            Make.Text("Title", go.transform, title);
+            Systems.CloseButton(go);
+            return go;
+        }
+
+        static GameObject AchievementsPanel()
+        {
+            var go = Panel("AchievementsPanel", "Achievements");
+            var panel = go.AddComponent<AchievementsPanel>();
+            panel.EntriesContainer = Make.Obj("Entries", go.transform, typeof(RectTransform)).GetComponent<RectTransform>();
+            panel.ArrowLeft = Make.Obj("ArrowLeft", go.transform);
+            panel.ArrowRight = Make.Obj("ArrowRight", go.transform);
+            panel.EntryPrefab = Engine.NewPrefab("AchievementEntry");
+            panel.EntryPrefab.AddComponent<RectTransform>();
+            panel.EntryPrefab.AddComponent<SlideInOut>();
+            Make.Text("Title", panel.EntryPrefab.transform);
+            Make.Text("Description", panel.EntryPrefab.transform);
+            Make.Text("Progress", panel.EntryPrefab.transform);
+            return go;
+        }
+
+        static GameObject SettingsPanel()
+        {
+            var go = Panel("SettingsPanel", "Settings");
+            var panel = go.AddComponent<SettingsPanel>();
+            panel.PowerSaveToggle = Toggle("PowerSaveToggle", go.transform, "Power save");
+            panel.ForkReversalToggle = Toggle("ForkReversalToggle", go.transform, "Reverse fork");
+            panel.ReloadPurchasesBtn = Make.Button("RestorePurchasesBtn", go.transform, "Restore purchases");
+            panel.QuitBtn = Make.Button("SettingsQuitBtn", go.transform, "Quit");
+            return go;
+        }
+
+        static Toggle Toggle(string name, Transform parent, string label)
+        {
+            var toggle = Make.Add<Toggle>(name, parent);
+            Make.Text("Label", toggle.transform, label);
+            return toggle;
+        }
+
+        static GameObject OptionSelectorPrefab()
+        {
+            var go = Engine.NewPrefab("OptionSelector");
+            go.AddComponent<RectTransform>();
+            var selector = go.AddComponent<OptionSelector>();
+            selector.TitleText = Make.Text("Title", go.transform);
+            selector.PrevBtn = Make.Button("PrevBtn", go.transform, "<");
+            selector.SelectedText = Make.Text("Selected", go.transform);
+            selector.NextBtn = Make.Button("NextBtn", go.transform, ">");
+            return go;
+        }
+
+        /// <summary>Part models and decal textures the showcase's CustomizableParts look up.</summary>
+        static void Customizing()
+        {
+            var go = new GameObject("Customizing");
+            var models = go.AddComponent<CustomizeMap>();
+            var parts = new[] { Customizables.HardHat, Customizables.Sombrero, Customizables.FruitHat, Customizables.McHelmet,
+                Customizables.SportSpoiler, Customizables.MassiveSpoiler, Customizables.StandardForks };
+            foreach (var part in parts)
+                models.Entries.Add(new CustomizeMap.Entry { Key = part, Value = Engine.NewPrefab(part.ToString()) });
+            var textures = go.AddComponent<CustomizeTextureMap>();
+            foreach (var part in new[] { Customizables.FlamesDecals, Customizables.RainbowDecals })
+                textures.Entries.Add(new CustomizeTextureMap.Entry { Key = part, Value = new Texture2D(4, 4) { name = part.ToString() } });
+        }
+
+        /// <summary>The showcase forklift: the gameplay parts MenuForklift switches off, and the customizable parts.</summary>
+        static void Showcase()
+        {
+            var go = new GameObject("MenuForklift");
+            var t = go.transform;
+            go.AddComponent<MenuForklift>().LightColor = Color.white;
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<PhysicsRotator>();
+            var box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0, 1, 0);
+            box.size = new Vector3(2, 2, 3);
+            go.AddComponent<MenuRotator>();
+            var fork = go.AddComponent<ForkliftForkController>();
+            var player = go.AddComponent<Player>();
+            var controller = go.AddComponent<fenladex.ForkliftController>();
+            go.AddComponent<fenladex.ForkliftUserControl>();
+            go.AddComponent<ForceFeedback>();
+            go.AddComponent<EngineAudio>();
+            go.AddComponent<CollisionAudioExtra>();
+            go.AddComponent<LightmapLightApproximatorV2>();
+
+            fork.Mast = Make.Obj("Mast", t).transform;
+            fork.Mast.localPosition = new Vector3(0, 0, 1.2f);
+            fork.ForkHolder = Make.Obj("ForkHolder", fork.Mast).transform;
+            fork.Fork = Make.Obj("Fork", fork.ForkHolder).transform;
+            fork.HelperRenderer = Make.Add<MeshRenderer>("ForkHelper", t);
+            fork.VerticalHelper = Make.Obj("VerticalHelper", t);
+            player.Fork = fork.Fork;
+            player.PalletLocator = Make.Obj("PalletLocator", t).transform;
+
+            var wheels = new WheelCollider[4];
+            var meshes = new GameObject[4];
+            for (int i = 0; i < 4; i++)
+            {
+                wheels[i] = Make.Obj("Wheel" + i, t, typeof(WheelCollider), typeof(WheelEffects)).GetComponent<WheelCollider>();
+                meshes[i] = Make.Obj("WheelMesh" + i, t);
+            }
+            Field(controller, "WheelColliders", wheels);
+            Field(controller, "WheelMeshes", meshes);
+            Field(controller, "centerOfMassOffset", Make.Obj("CenterOfMass", t).transform);
+
+            var pallet = Make.Obj("Pallet", fork.Fork, typeof(Rigidbody), typeof(SpeechBubbleController)).AddComponent<Pallet>();
+            pallet.HelperRenderer = Make.Add<MeshRenderer>("PalletHelper", pallet.transform);
+
+            Part("Hat", t, CustomizablePosition.Hat);
+            Part("Spoiler", t, CustomizablePosition.Spoiler);
+            Part("Forks", fork.Fork, CustomizablePosition.Fork);
+            var decals = Part("Decals", t, CustomizablePosition.Decals);
+            decals.SwitchTextureOnly = true;
+            decals.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        }
+
+        static CustomizablePart Part(string name, Transform parent, CustomizablePosition position)
+        {
+            var part = Make.Add<CustomizablePart>(name, parent);
+            part.PositionType = position;
+            return part;
+        }
+
+        /// <summary>Sets a private serialized field, as the editor would.</summary>
+        static void Field(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The ranks in order, reached by the number of delivered pallets.
+/// </summary>
+public static class Promotions
+{
+    public static readonly List<RankConfig> Ranks = new List<RankConfig>
+    {
+        new RankConfig("Trainee", 1),
+        new RankConfig("Apprentice", 3),
+        new RankConfig("Driver", 6),
+        new RankConfig("Senior Driver", 10),
+        new RankConfig("Foreman", 15),
+        new RankConfig("Supervisor", 25),
+        new RankConfig("Warehouse Manager", 40),
+        new RankConfig("Logistics Director", 60),
+    };
+
+    /// <summary>
+    /// The first rank not yet held and the deliveries still missing; null and 0 once the last is held.
+    /// </summary>
+    public static RankConfig GetNextRank(out int numToNextRank)
+    {
+        int delivered = Dependencies.Get<Persistent>().SavedData.PalletsDelivered;
+        foreach (var rank in Ranks)
+        {
+            if (rank.Deliveries > delivered)
+            {
+                numToNextRank = rank.Deliveries - delivered;
+                return rank;
+            }
+        }
+
+        numToNextRank = 0;
+        return null;
+    }
+
+    /// <summary>
+    /// The rank reached by exactly this many deliveries, or null.
+    /// </summary>
+    public static RankConfig RankReachedAt(int delivered)
+    {
+        return Ranks.Find(r => r.Deliveries == delivered);
+    }
+}

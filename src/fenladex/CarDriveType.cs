@@ -1,0 +1,15 @@
+namespace fenladex
+{
+	public enum CarDriveType
+	{
+		FrontWheelDrive,
+		RearWheelDrive,
+		FourWheelDrive
+	}
+
+	public enum SpeedType
+	{
+		MPH,
+		KPH
+	}
+}

@@ -6,10 +6,11 @@ using System;
 public class SavedData
 {
     /// <summary>
-    /// Constants are static, so the JSON mapper never writes this value.
+    /// Private, so the JSON mapper never writes this value (it lists public constants too and
+    /// then fails to read them back).
     /// </summary>
     [NonSerialized]
-    public const int DataFormatVersion = 2;
+    const int DataFormatVersion = 2;
 
     public int PalletsDelivered;
 

@@ -151,6 +151,7 @@ public class Pallet : MonoBehaviour
 						ev.Pallet = this;
 						Dependencies.Get<Persistent>().SavedData.PalletsDelivered++;
 						MeventDispatcher<Mevent>.Instance.DispatchMevent(ev);
+						Promotions.DispatchNewRank();
 						MakeStupid();
 					}
 				}

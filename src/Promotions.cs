@@ -37,10 +37,17 @@ public static class Promotions
     }
 
     /// <summary>
-    /// The rank reached by exactly this many deliveries, or null.
+    /// Raises NewRank when the deliveries have just reached a rank.
     /// </summary>
-    public static RankConfig RankReachedAt(int delivered)
+    public static void DispatchNewRank()
     {
-        return Ranks.Find(r => r.Deliveries == delivered);
+        int delivered = Dependencies.Get<Persistent>().SavedData.PalletsDelivered;
+        var rank = Ranks.Find(r => r.Deliveries == delivered);
+        if (rank != null)
+        {
+            var ev = new Mevent(Mevent.MeventType.NewRank);
+            ev.Rank = rank;
+            MeventDispatcher<Mevent>.Instance.DispatchMevent(ev);
+        }
     }
 }

@@ -17,7 +17,30 @@ namespace Example
 
         public string Run(string line)
         {
-            var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string reply;
+            try
+            {
+                reply = Execute(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                reply = "bad command: " + line;
+            }
+            if (Application.QuitRequested && !Done)
+            {
+                Engine.Quit();
+                Done = true;
+            }
+            var sb = new StringBuilder();
+            for (; logSeen < Engine.Log.Count; logSeen++)
+                sb.AppendLine(Engine.Log[logSeen]);
+            if (reply != null)
+                sb.AppendLine(reply);
+            return sb.Append(Screen()).ToString();
+        }
+
+        string Execute(string[] a)
+        {
             string reply = null;
             switch (a.Length == 0 ? "" : a[0].ToLowerInvariant())
             {
@@ -88,17 +111,7 @@ namespace Example
                     reply = "unknown command: " + a[0];
                     break;
             }
-            if (Application.QuitRequested && !Done)
-            {
-                Engine.Quit();
-                Done = true;
-            }
-            var sb = new StringBuilder();
-            for (; logSeen < Engine.Log.Count; logSeen++)
-                sb.AppendLine(Engine.Log[logSeen]);
-            if (reply != null)
-                sb.AppendLine(reply);
-            return sb.Append(Screen()).ToString();
+            return reply;
         }
 
         /// <summary>Every active Text and TextMesh, every active Button, in hierarchy order.</summary>

@@ -15,7 +15,7 @@ namespace Example
     /// </summary>
     public static class LevelScene
     {
-        // Layers: 0 floor and scenery, 8 / 9 the pallet's active / inactive fork-entry boards, 10 the forklift, 12 glow copies.
+        // Layers: 0 floor and scenery, 8 / 9 a pallet's boards on the fork's side / the other, 10 the forklift, 12 glow copies.
         const int ActiveLayer = 8, InactiveLayer = 9, ForkliftLayer = 10, GlowLayer = 12;
 
         static Material mat;
@@ -25,6 +25,8 @@ namespace Example
         {
             bool pc = PlatformHelper.IsPC;
             mat = Material("Standard");
+            // Time runs again when the level reloads from the paused game menu.
+            Make.Add<InitMenu>("Init");
 
             var floor = Make.Obj("Floor", null, typeof(MeshRenderer));
             var floorCollider = floor.AddComponent<MeshCollider>();
@@ -38,17 +40,20 @@ namespace Example
             Make.Obj("LightProbes", null, typeof(LightProbeModifierApplier));
             skidmarks = Make.Add<Skidmarks>("Skidmarks");
 
-            var forklift = Forklift(pc);
+            var forklift = Forklift();
 
             var cam = Make.Obj("Main Camera", null, typeof(Camera));
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 2, -3);
+            // The chase camera first and on; the camera button cycles through the four.
             cam.AddComponent<ChaseCamera>();
-            cam.AddComponent<FPVCamera>().CamPosition = forklift.transform.Find("FPVCamPosition");
+            var fpv = cam.AddComponent<FPVCamera>();
+            fpv.CamPosition = forklift.transform.Find("FPVCamPosition");
+            fpv.enabled = false;
             cam.AddComponent<ForkCamera>().enabled = false;
-            cam.AddComponent<CinematicCamera>().Mask = 1;
-            cam.GetComponent<FPVCamera>().enabled = false;
-            cam.GetComponent<CinematicCamera>().enabled = false;
+            var cinematic = cam.AddComponent<CinematicCamera>();
+            cinematic.Mask = 1;
+            cinematic.enabled = false;
 
             // The touch controls' own orthographic camera, far from the level so its colliders meet no level ray.
             var controls = Make.Obj("ControlsCamera", null, typeof(Camera), typeof(CameraCorners));
@@ -107,7 +112,7 @@ namespace Example
             {
                 var tutorial = Systems.PanelPrefab("InstructionsPC");
                 tutorial.transform.SetParent(canvas.transform, false);
-                Make.Text("Text", tutorial.transform, "Drive with the arrow keys, lift the forks with W / S");
+                Make.Text("Text", tutorial.transform, "Drive, brake and move the forks with the keyboard");
                 var instructions = tutorial.AddComponent<InstructionsPC>();
                 instructions.ContinueBtn = Make.Button("ContinueBtn", tutorial.transform, "Continue");
                 instructions.ControlsBtn = Make.Button("ControlsBtn", tutorial.transform, "Controls");
@@ -133,7 +138,7 @@ namespace Example
             }
         }
 
-        static GameObject Forklift(bool pc)
+        static GameObject Forklift()
         {
             var go = Make.Obj("Forklift");
             go.tag = "Player";
@@ -144,6 +149,7 @@ namespace Example
             body.size = new Vector3(1.2f, 2, 2);
             var bodyMesh = Renderer("Body", go.transform, 0, 1, 0);
             bodyMesh.gameObject.AddComponent<SetLightprobeTransform>();
+            // Hidden at load until something calls EnableObject.
             var headlights = Make.Obj("Headlights", go.transform);
             go.AddComponent<EnableGameObject>().GameObjectToEnable = headlights;
 
@@ -170,7 +176,7 @@ namespace Example
             forkController.InactiveHelper = Texture(Color.white);
             forkController.ActiveHelper = Texture(Color.green);
 
-            var player = go.AddComponent<Player>();
+            var player = Need<Player>(go);
             player.Fork = fork.transform;
             player.PalletLocator = Make.Obj("PalletLocator", go.transform).transform;
             player.PalletLocator.localPosition = new Vector3(0, 2.5f, 0);
@@ -213,8 +219,9 @@ namespace Example
             go.AddComponent<AudioSource>().clip = Systems.Clip("Crash");
             go.AddComponent<CollisionAudioExtra>();
             go.AddComponent<ForceFeedback>();
-            Make.Obj("EngineSound", go.transform).AddComponent<AudioSource>().clip = Systems.Clip("Engine");
-            go.transform.Find("EngineSound").gameObject.AddComponent<EngineAudio>();
+            var engine = Make.Obj("EngineSound", go.transform);
+            engine.AddComponent<AudioSource>().clip = Systems.Clip("Engine");
+            engine.AddComponent<EngineAudio>();
             go.AddComponent<PathRecorder>();
 
             var light = go.AddComponent<LightmapLightApproximatorV2>();
@@ -310,7 +317,7 @@ namespace Example
             pallet.HelperRenderer = Renderer("Helper", go.transform, 0, 0.06f, -1);
             pallet.PalletType = type;
             pallet.SkillLevel = skill;
-            go.AddComponent<SpeechBubbleController>().SpeechBubblePrefab = bubble;
+            Need<SpeechBubbleController>(go).SpeechBubblePrefab = bubble;
             var light = go.AddComponent<LightmapLightApproximatorV2>();
             light.Mask = 1;
             light.UpdateInterval = 0.5f;
@@ -496,6 +503,13 @@ namespace Example
         static Sprite Sprite(Color color)
         {
             return UnityEngine.Sprite.Create(Texture(color), new Rect(0, 0, 4, 4), Vector2.zero);
+        }
+
+        /// <summary>The component, added unless a RequireComponent already brought it.</summary>
+        static T Need<T>(GameObject go) where T : Component
+        {
+            var c = go.GetComponent<T>();
+            return c != null ? c : go.AddComponent<T>();
         }
 
         /// <summary>Sets a private serialized field, as the editor does.</summary>

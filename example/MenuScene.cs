@@ -68,7 +68,7 @@ namespace Example
 
             Make.Obj("Subtitle", null, typeof(TextMesh)).AddComponent<RandomSubtitle>();
             Customizing();
-            //TMP Showcase();
+            Showcase();
         }
 
         static Button MenuBtn(string name, Transform parent, string label)
@@ -177,7 +177,7 @@ namespace Example
             box.size = new Vector3(2, 2, 3);
             go.AddComponent<MenuRotator>();
             var fork = go.AddComponent<ForkliftForkController>();
-            var player = go.AddComponent<Player>();
+            var player = go.GetComponent<Player>();
             var controller = go.AddComponent<fenladex.ForkliftController>();
             go.AddComponent<fenladex.ForkliftUserControl>();
             go.AddComponent<ForceFeedback>();
@@ -205,7 +205,7 @@ namespace Example
             Field(controller, "WheelMeshes", meshes);
             Field(controller, "centerOfMassOffset", Make.Obj("CenterOfMass", t).transform);
 
-            var pallet = Make.Obj("Pallet", fork.Fork, typeof(Rigidbody), typeof(SpeechBubbleController)).AddComponent<Pallet>();
+            var pallet = Make.Add<Pallet>("Pallet", fork.Fork);
             pallet.HelperRenderer = Make.Add<MeshRenderer>("PalletHelper", pallet.transform);
 
             Part("Hat", t, CustomizablePosition.Hat);

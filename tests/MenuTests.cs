@@ -1,0 +1,298 @@
+using System;
+using System.IO;
+using System.Linq;
+using Achievements;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class MenuTests
+    {
+        static GameObject Obj(string name) => Engine.SceneObjects.FirstOrDefault(g => g.name == name);
+        static T Find<T>() where T : Component => Engine.SceneObjects.Select(g => g.GetComponent<T>()).First(c => c != null);
+        static SavedData Save => Dependencies.Get<Persistent>().SavedData;
+        static AchievementData Achi(AchievementType type) => Dependencies.Get<AchievementsManager>().GetAchievement(type);
+        static string Child(string part) => string.Join(",", Enumerable.Range(0, Obj(part).transform.childCount).Select(i => Obj(part).transform.GetChild(i).name));
+
+        static void ReloadMenu()
+        {
+            SceneManager.LoadScene("Menu");
+            Engine.Run(0.1f);
+        }
+
+        [Fact]
+        public void Start_ShowsMenuWithBuildLabelAndIdleShowcase()
+        {
+            Harness.Boot();
+            Assert.Equal(60, Application.targetFrameRate);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Contains("Screen: Menu", Engine.Log);
+            var build = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../src/Resources/buildVersion.txt")).Trim();
+            Assert.Equal("0.1." + int.Parse(build), Obj("BuildVersion").GetComponent<Text>().text);
+
+            Assert.False(Find<ForkliftForkController>().enabled);
+            Assert.False(Find<Player>().enabled);
+            Assert.False(Find<fenladex.ForkliftUserControl>().enabled);
+            Assert.False(Find<Pallet>().enabled);
+            Assert.False(Obj("VerticalHelper").activeSelf);
+            var rotator = Find<PhysicsRotator>();
+            float before = rotator.Rotation, yaw = Find<MenuForklift>().transform.eulerAngles.y;
+            Engine.Run(1);
+            Assert.All(Find<MenuForklift>().GetComponentsInChildren<WheelCollider>(), w => Assert.Equal(1000f, w.brakeTorque));
+            Assert.InRange(before - rotator.Rotation, 1.1f, 1.3f);
+            Assert.NotEqual(yaw, Find<MenuForklift>().transform.eulerAngles.y);
+
+            Assert.False(Obj("Subtitle").activeSelf);
+            Save.PalletsDelivered = 2;
+            ReloadMenu();
+            Assert.False(Obj("Subtitle").activeSelf);
+            Save.PalletsDelivered = 3;
+            Time.timeScale = 0;
+            Application.targetFrameRate = -1;
+            ReloadMenu();
+            Assert.True(Obj("Subtitle").activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(60, Application.targetFrameRate);
+        }
+
+        [Fact]
+        public void TimeTrial_NeedsADeliveryThenLoadsTheChosenPath()
+        {
+            var c = Harness.Boot();
+            Assert.Contains("Deliver a pallet in free play", c.Run("click TimeTrialBtn"));
+            c.Run("click OkBtn");
+            Engine.Run(1);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+            Save.PalletsDelivered = 1;
+            Assert.Contains("[Text] Stunt path", c.Run("click TimeTrialBtn"));
+            c.Run("click Long path");
+            Engine.Run(1);
+            Assert.Equal("Level", SceneManager.GetActiveScene().name);
+            Assert.Equal(TimeTrialPathId.LongPath, Dependencies.Get<Persistent>().TimeTrialPath);
+        }
+
+        [Fact]
+        public void Achievements_PanelListsDoneCountAndPercentage()
+        {
+            var c = Harness.Boot();
+            Achi(AchievementType.FirstSteps).Achived = 1;
+            Achi(AchievementType.Wreck).Achived = 3;
+            Achi(AchievementType.Experienced).Progress = 0.3f;
+            c.Run("click AchievementsBtn");
+            Engine.Run(2);
+            var entries = Obj("Entries").transform;
+            Assert.Equal(8, entries.childCount);
+            var shown = Enumerable.Range(0, entries.childCount).Select(entries.GetChild)
+                .ToDictionary(e => e.Find("Title").GetComponent<Text>().text, e => e.Find("Progress").GetComponent<Text>().text);
+            Assert.Equal("DONE", shown["First Steps"]);
+            Assert.Equal("3x", shown["Wreck"]);
+            Assert.Equal("30%", shown["Experienced"]);
+            Assert.Equal("0%", shown["Red Room"]);
+        }
+
+        [Fact]
+        public void CustomizePhone_PreviewsStorePartButKeepsItOnlyWhenPaid()
+        {
+            var c = Harness.Boot(RuntimePlatform.Android);
+            c.Run("click CustomizeBtn");
+            Assert.Equal("HardHat(Clone)", Child("Hat"));
+            c.Run("click NextBtn");
+            Assert.Equal("Sombrero(Clone)", Child("Hat"));
+            Assert.Equal("Unlock Sombrero", Obj("UnlockBtn").GetComponentInChildren<Text>().text);
+            Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+
+            Assert.Contains("Store stand-in: Sombrero unpaid", c.Run("click UnlockBtn"));
+            Assert.False(Save.HasProduct(ProductId.Sombrero));
+            Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+            try
+            {
+                StandInStoreController.AnswerPaid = true;
+                c.Run("click UnlockBtn");
+            }
+            finally
+            {
+                StandInStoreController.AnswerPaid = false;
+            }
+            Assert.True(Save.HasProduct(ProductId.Sombrero));
+            Assert.Equal(Customizables.Sombrero, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+        }
+
+        [Fact]
+        public void CustomizePC_LocksPartsBehindAchievementsAndSavesUnlockedOnes()
+        {
+            var data = Harness.NewData();
+            var c = Harness.Boot(data: data);
+            Achi(AchievementType.FirstSteps).Achived = 1;
+            c.Run("click CustomizeBtn");
+            c.Run("click NextBtn");
+            Assert.Equal("Sombrero(Clone)", Child("Hat"));
+            Assert.Equal("Unlock with the achievement \"Experienced\"", Obj("UnlockText").GetComponent<Text>().text);
+            Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+
+            c.Run("click NextBtn 3");
+            Assert.Equal("", Obj("UnlockText").GetComponent<Text>().text);
+            Assert.Equal(Customizables.FlamesDecals, Save.CustomizeSettings.GetSetting(CustomizablePosition.Decals));
+            var decals = Obj("Decals").GetComponent<Renderer>();
+            Assert.True(decals.enabled);
+            Assert.Equal("FlamesDecals", decals.material.mainTexture.name);
+
+            c.Run("click CloseBtn");
+            Engine.Run(6);
+            Assert.Null(Obj("CustomizePanelPC(Clone)"));
+            Assert.Equal("HardHat(Clone)", Child("Hat"));
+            Harness.Boot(data: data);
+            Assert.Equal(Customizables.FlamesDecals, Save.CustomizeSettings.GetSetting(CustomizablePosition.Decals));
+            Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+        }
+
+        [Fact]
+        public void Settings_PhonePowerSaveAndForkReversalSaved_PCPanelOpensAndCloses()
+        {
+            var data = Harness.NewData();
+            var c = Harness.Boot(RuntimePlatform.Android, data);
+            c.Run("click SettingsBtn");
+            c.Run("toggle PowerSaveToggle");
+            Assert.Equal(30, Application.targetFrameRate);
+            c.Run("toggle PowerSaveToggle");
+            Assert.Equal(60, Application.targetFrameRate);
+            c.Run("toggle PowerSaveToggle");
+            c.Run("toggle ForkReversalToggle");
+            Assert.Equal(1, Save.Settings.ForkElevationReversal);
+            Assert.Contains("Store stand-in: restore found nothing", c.Run("click RestorePurchasesBtn"));
+            Assert.Empty(Save.IAPProducts);
+            Engine.Run(6);
+
+            c = Harness.Boot(RuntimePlatform.Android, data);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal(1, Save.Settings.ForkElevationReversal);
+            Assert.Contains("[Toggle] ForkReversalToggle on", c.Run("click SettingsBtn"));
+            c.Run("click SettingsQuitBtn");
+            Assert.True(Application.QuitRequested);
+
+            c = Harness.Boot();
+            c.Run("click SettingsBtn");
+            Assert.NotNull(Obj("SettingsPanelPC(Clone)"));
+            c.Run("click CloseBtn");
+            Engine.Run(1);
+            Assert.Null(Obj("SettingsPanelPC(Clone)"));
+        }
+
+        [Fact]
+        public void MenuPanelsAndKeys_AboutMoreGamesSignInEscapeAndWipe()
+        {
+            var data = Harness.NewData();
+            var c = Harness.Boot(RuntimePlatform.Android, data);
+            c.Run("click GameCenterBtn");
+            Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
+            Engine.Run(6);
+            c = Harness.Boot(RuntimePlatform.Android, data);
+            Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
+
+            Assert.Contains("A forklift game by Example Studio", c.Run("click AboutBtn"));
+            c.Run("key Escape");
+            Engine.Run(1);
+            Assert.Null(Obj("AboutPanel(Clone)"));
+            Assert.False(Application.QuitRequested);
+
+            c.Run("click MoreGamesBtn");
+            Assert.Equal(new[] { "http://play.google.com/store/search?q=pub:Example Studio Games" }, Application.OpenedUrls);
+
+            Save.PalletsDelivered = 5;
+            Assert.Contains("[Text] Save game cleared", c.Run("key R+M"));
+            Assert.Equal(0, Save.PalletsDelivered);
+            Assert.Equal(SavedData.SocialStatusType.Unknown, Save.SocialStatus);
+
+            c.Run("key Escape");
+            Assert.True(Application.QuitRequested);
+        }
+
+        [Fact]
+        public void SoundButtons_FlipSavedFlagsAtOnceAndMuteMusic()
+        {
+            var data = Harness.NewData();
+            var c = Harness.Boot(data: data);
+            var music = Dependencies.Get<MusicPlayer>();
+            var source = music.GetComponents<AudioSource>().First(s => s.clip == music.Music);
+            Assert.False(source.mute);
+            c.Run("click MusicBtn");
+            c.Run("click SoundBtn");
+            Assert.False(Save.MusicEnabled);
+            Assert.False(Save.SfxEnabled);
+            Assert.True(source.mute);
+            Assert.Equal("MusicBtnOff", Obj("MusicBtn").GetComponent<Image>().sprite.name);
+            Dependencies.Get<AudioPlayer>().Play(AudioPlayer.ID.PalletDelivered);
+            Assert.Equal(0, Dependencies.Get<AudioPlayer>().GetComponents<AudioSource>().Sum(s => s.OneShotCount));
+
+            c = Harness.Boot(data: data);
+            Assert.False(Save.MusicEnabled);
+            Assert.False(Save.SfxEnabled);
+            Assert.Equal("SoundBtnOff", Obj("SoundBtn").GetComponent<Image>().sprite.name);
+            c.Run("click MusicBtn");
+            Assert.True(Save.MusicEnabled);
+            Assert.Equal("MusicBtnOn", Obj("MusicBtn").GetComponent<Image>().sprite.name);
+        }
+
+        [Fact]
+        public void SaveAndLoad_EverythingComesBackAfterQuit()
+        {
+            var data = Harness.NewData();
+            var c = Harness.Boot(data: data);
+            Save.PalletsDelivered = 4;
+            Save.Score = 320;
+            Save.Settings.PowerSave = true;
+            Save.CustomizeSettings.SetSetting(CustomizablePosition.Hat, Customizables.Sombrero);
+            Achi(AchievementType.Wreck).Achived = 2;
+            Achi(AchievementType.Experienced).Progress = 0.4f;
+            c.Run("quit");
+
+            Harness.Boot(data: data);
+            Assert.Equal(4, Save.PalletsDelivered);
+            Assert.Equal(320, Save.Score);
+            Assert.True(Save.Settings.PowerSave);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal(Customizables.Sombrero, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+            Assert.Equal("Sombrero(Clone)", Child("Hat"));
+            Assert.Equal(2, Achi(AchievementType.Wreck).Achived);
+            Assert.Equal(0.4f, Achi(AchievementType.Experienced).Progress, 3);
+        }
+
+        [Fact]
+        public void SceneButtons_GameMenuQuitsAndLoadsTheMenu()
+        {
+            var c = Harness.Level();
+            c.Run("click ContinueBtn");
+            Engine.Run(1);
+            c.Run("click GameMenuButton");
+            c.Run("click QuitButton");
+            Assert.True(Application.QuitRequested);
+            c.Run("click MainMenuButton");
+            Engine.Run(1);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.NotNull(Obj("PlayBtn"));
+        }
+
+        [Fact]
+        public void Demo_ExpiryDialogReopensAndBlocksTheMenu()
+        {
+            var c = Harness.Boot(demo: true);
+            Assert.Matches(@"^-\d+ Days left on pre-release demo$", Obj("KillSwitch").GetComponent<Text>().text);
+            Assert.Contains("This pre-release demo has expired!", c.Screen());
+            Assert.Contains("PlayBtn is covered", c.Run("click PlayBtn"));
+            Engine.Run(1);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            for (int i = 1; i <= 2; i++)
+            {
+                c.Run("click OkBtn");
+                Engine.Run(1);
+                Assert.Equal(Enumerable.Repeat("http://www.studio.example/ef2", i), Application.OpenedUrls);
+                Assert.Single(Engine.SceneObjects, g => g.name == "Dialog(Clone)");
+                Assert.Contains("This pre-release demo has expired!", c.Screen());
+            }
+        }
+    }
+}

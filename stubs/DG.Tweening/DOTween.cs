@@ -11,22 +11,9 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
-        Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
         OutCubic,
-        InOutCubic,
-        InQuart,
-        OutQuart,
-        InOutQuart,
-        InBack,
-        OutBack
+        InOutCubic
     }
 
     public abstract class Tween
@@ -38,8 +25,6 @@ namespace DG.Tweening
         internal UnityEngine.Object target;
         internal Action begin;
         internal Action<float> apply;
-
-        public bool IsActive() => active;
 
         public void Kill(bool complete = false)
         {
@@ -87,33 +72,17 @@ namespace DG.Tweening
 
         static float Evaluate(Ease ease, float t)
         {
-            const float back = 1.70158f;
             switch (ease)
             {
-                case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return (1f - Mathf.Cos(t * Mathf.PI)) / 2f;
-                case Ease.InQuad: return Power(t, 2, 0);
-                case Ease.InOutQuad: return Power(t, 2, 2);
-                case Ease.InCubic: return Power(t, 3, 0);
-                case Ease.OutCubic: return Power(t, 3, 1);
-                case Ease.InOutCubic: return Power(t, 3, 2);
-                case Ease.InQuart: return Power(t, 4, 0);
-                case Ease.OutQuart: return Power(t, 4, 1);
-                case Ease.InOutQuart: return Power(t, 4, 2);
-                case Ease.InBack: return t * t * ((back + 1f) * t - back);
-                case Ease.OutBack: return 1f + (t - 1f) * (t - 1f) * ((back + 1f) * (t - 1f) + back);
-                default: return Power(t, 2, 1);
+                case Ease.OutCubic: return Power(t, 3, false);
+                case Ease.InOutCubic: return Power(t, 3, true);
+                default: return Power(t, 2, false);
             }
         }
 
-        // kind 0: in, 1: out, 2: in-out.
-        static float Power(float t, int p, int kind)
+        static float Power(float t, int p, bool inOut)
         {
-            if (kind == 0)
-                return Mathf.Pow(t, p);
-            if (kind == 1)
+            if (!inOut)
                 return 1f - Mathf.Pow(1f - t, p);
             return t < 0.5f ? Mathf.Pow(2f * t, p) / 2f : 1f - Mathf.Pow(2f - 2f * t, p) / 2f;
         }

@@ -25,8 +25,6 @@ namespace Rewired.UI.ControlMapper
                 CloseButton.onClick.AddListener(() => Close(true));
         }
 
-        public void Open() => gameObject.SetActive(true);
-
         public void Close(bool save)
         {
             gameObject.SetActive(false);

@@ -17,7 +17,6 @@ namespace UnityEngine
         public bool mute;
         public bool loop;
         public bool playOnAwake = true;
-        public float spatialBlend;
         [System.NonSerialized]
         bool playing;
 
@@ -38,7 +37,6 @@ namespace UnityEngine
 
         public void Play() => playing = clip != null && enabled && gameObject.activeInHierarchy;
         public void Stop() => playing = false;
-        public void Pause() => playing = false;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
@@ -50,7 +48,5 @@ namespace UnityEngine
 
     public class AudioLowPassFilter : Behaviour
     {
-        public float cutoffFrequency = 5000f;
-        public float lowpassResonanceQ = 1f;
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
@@ -106,7 +105,6 @@ namespace UnityEngine
     // Taken as a box: non-Unity center and size fields, a unit box by default.
     public class MeshCollider : Collider
     {
-        public bool convex;
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
@@ -133,7 +131,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
             => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);

@@ -1,14 +1,6 @@
 // Plain stand-in for Unity's Camera and Screen, written for this project: real projection maths, nothing drawn.
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public static class Screen
     {
         public static int width { get; set; } = 1280;
@@ -21,12 +13,8 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
         public RenderTexture targetTexture;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         [SerializeField]
         float fixedAspect;
 
@@ -55,7 +43,6 @@ namespace UnityEngine
             set => fixedAspect = value;
         }
 
-        public void ResetAspect() => fixedAspect = 0f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 

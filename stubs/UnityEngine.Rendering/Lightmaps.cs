@@ -4,7 +4,6 @@ namespace UnityEngine
     public class LightmapData
     {
         public Texture2D lightmapColor;
-        public Texture2D lightmapDir;
     }
 
     public static class LightmapSettings

@@ -60,7 +60,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => values[name] = value;
         public float GetFloat(string name) => Get<float>(name);
         public void SetVector(string name, Vector4 value) => values[name] = value;
-        public Vector4 GetVector(string name) => Get<Vector4>(name);
     }
 
     public class Texture : Object
@@ -84,12 +83,6 @@ namespace UnityEngine
         int Index(int x, int y) => Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
         public Color GetPixel(int x, int y) => pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color color) => pixels[Index(x, y)] = color;
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) => colors.CopyTo(pixels, 0);
-
-        public void Apply()
-        {
-        }
     }
 
     public class RenderTexture : Texture
@@ -117,7 +110,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public int lightmapIndex = -1;
-        public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
         public Transform probeAnchor;
         [NonSerialized]
         Material own;
@@ -158,17 +150,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 }

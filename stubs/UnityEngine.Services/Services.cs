@@ -42,12 +42,5 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-                Debug.LogError("Assertion failed: " + message);
-        }
-
-        public static void IsNotNull(object value, string message = null) => IsTrue(value is Object o ? o != null : value != null, message);
     }
 }

@@ -7,11 +7,8 @@ namespace Example
     /// <summary>Boots the stand-in engine: systems object, the two scenes, then the Menu.</summary>
     public static class Game
     {
-        public static bool Demo;
-
         public static void Boot(RuntimePlatform platform, string dataDir, bool demo)
         {
-            Demo = demo;
             Engine.Reset();
             Application.platform = platform;
             Directory.CreateDirectory(dataDir);

@@ -349,7 +349,11 @@ namespace Example
             var path = new TimeTrial.PathCheckpoints { Path = id };
             var parent = Make.Obj(id.ToString(), trial.transform);
             for (int i = 0; i < xz.Length / 2; i++)
+            {
+                // Hidden until the trial on this path shows them.
                 path.Checkpoints.Add(Spot(id.ToString() + i, parent.transform, xz[2 * i], 0, xz[2 * i + 1]));
+                path.Checkpoints[i].gameObject.SetActive(false);
+            }
             trial.Paths.Add(path);
         }
 

@@ -51,19 +51,13 @@ public class TimeTrial : MonoBehaviour
     void Start()
     {
         path = Dependencies.Get<Persistent>().TimeTrialPath;
-
-        // Only the chosen path's checkpoints are shown; in free play none are.
-        foreach (var p in Paths)
-        {
-            foreach (var checkpoint in p.Checkpoints)
-                checkpoint.gameObject.SetActive(p.Path == path);
-
-            if (p.Path == path)
-                checkpoints = p.Checkpoints;
-        }
-
         if (path == TimeTrialPathId.None)
             return;
+
+        // Only the chosen path's checkpoints are shown.
+        checkpoints = Paths.Find(p => p.Path == path).Checkpoints;
+        foreach (var checkpoint in checkpoints)
+            checkpoint.gameObject.SetActive(true);
 
         CheckpointsCompleted = 0;
         ResetForklift();

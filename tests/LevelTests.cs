@@ -82,6 +82,7 @@ namespace Tests
             Assert.NotEqual(from, Target.position);
             Assert.InRange(Difficulty(from), -1, 0);
             Assert.Equal(-1, Difficulty(Target.position));
+            Assert.DoesNotContain(Engine.Log, l => l.Contains("unable to find appropriate position"));
             var screen = c.Screen();
             Assert.Contains("[Text] Pick up the marked pallet", screen);
             Assert.Contains("[Text] Delivered: 0", screen);

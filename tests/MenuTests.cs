@@ -60,6 +60,28 @@ namespace Tests
         }
 
         [Fact]
+        public void Showcase_ADragSteersThenItsFingerIsReleasedOnEnded()
+        {
+            var c = Harness.Boot(RuntimePlatform.Android);
+            var rotator = Find<PhysicsRotator>();
+            var at = Camera.main.WorldToScreenPoint(Find<MenuForklift>().transform.position + Vector3.up);
+            c.Run(FormattableString.Invariant($"touch {at.x} {at.y} Began"));
+            for (int i = 1; i <= 10; i++)
+                c.Run(FormattableString.Invariant($"touch {at.x + 30 * i} {at.y + 20 * i} Moved"));
+            c.Run(FormattableString.Invariant($"touch {at.x + 300} {at.y + 200} Ended"));
+            float before = rotator.Rotation;
+            Engine.Run(0.5f);
+            Assert.NotInRange(Math.Abs(before - rotator.Rotation), 0.5f, 0.7f);
+
+            // A later touch off the model with the same finger id steers nothing, so the spin eases to idle.
+            c.Run("touch 5 5 Began");
+            Engine.Run(5);
+            before = rotator.Rotation;
+            Engine.Run(1);
+            Assert.InRange(before - rotator.Rotation, 1.1f, 1.3f);
+        }
+
+        [Fact]
         public void TimeTrial_NeedsADeliveryThenLoadsTheChosenPath()
         {
             var c = Harness.Boot();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using fenladex;
 using fenladex.gui;
 using Rewired.UI.ControlMapper;
@@ -23,7 +22,6 @@ namespace Example
 
         public static void Build()
         {
-            bool pc = PlatformHelper.IsPC;
             mat = Material("Standard");
             // Time runs again when the level reloads from the paused game menu.
             Make.Add<InitMenu>("Init");
@@ -85,30 +83,29 @@ namespace Example
             Path(trial, TimeTrialPathId.LongPath, 40, 0, 40, 30, 60, 30, 60, -30, 40, -30);
             Path(trial, TimeTrialPathId.StuntPath, 0, 60, 20, 70, 40, 60);
 
-            var moving = Make.Obj("PlatformMoving", null, typeof(Rigidbody), typeof(BoxCollider));
+            var moving = Make.Obj("PlatformMoving", null, typeof(BoxCollider));
             moving.tag = "MovingPlatform";
             moving.transform.position = new Vector3(-30, 0, -60);
             var mover = moving.AddComponent<PlatformMoving>();
             mover.EaseCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             mover.Path = new List<Vector3> { Vector3.zero, new Vector3(0, 0, 10) };
             mover.PathRelativeToTransform = true;
-            var rotating = Make.Obj("PlatformRotating", null, typeof(Rigidbody), typeof(BoxCollider));
+            var rotating = Make.Obj("PlatformRotating", null, typeof(BoxCollider));
             rotating.transform.position = new Vector3(30, 0, -60);
             rotating.AddComponent<PlatformRotating>().EaseCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
-            var rotator = Make.Obj("PhysicsRotator", null, typeof(Rigidbody), typeof(BoxCollider));
+            var rotator = Make.Obj("PhysicsRotator", null, typeof(BoxCollider));
             rotator.transform.position = new Vector3(0, 0, -80);
             rotator.AddComponent<PhysicsRotator>().AutoRotation = true;
 
             var canvas = Make.Obj("Canvas", null, typeof(RectTransform), typeof(Canvas));
             canvas.tag = "Canvas";
             canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
-            var scroller = Make.Obj("ScrollingImage", canvas.transform, typeof(RectTransform), typeof(RawImage));
+            var scroller = Make.Obj("ScrollingImage", canvas.transform, typeof(RawImage));
             scroller.GetComponent<RawImage>().texture = Texture(Color.gray);
             scroller.AddComponent<RawImageScroller>().ScrollDir = 0.1f;
             Hud(canvas.transform);
 
-            var user = forklift.GetComponent<ForkliftUserControl>();
-            if (pc)
+            if (PlatformHelper.IsPC)
             {
                 var tutorial = Systems.PanelPrefab("InstructionsPC");
                 tutorial.transform.SetParent(canvas.transform, false);
@@ -122,6 +119,7 @@ namespace Example
             }
             else
             {
+                var user = forklift.GetComponent<ForkliftUserControl>();
                 TouchControls(controls.transform, user);
                 var tutorial = Make.Obj("Instructions", canvas.transform, typeof(RectTransform));
                 var instructions = tutorial.AddComponent<Instructions>();
@@ -176,7 +174,7 @@ namespace Example
             forkController.InactiveHelper = Texture(Color.white);
             forkController.ActiveHelper = Texture(Color.green);
 
-            var player = Need<Player>(go);
+            var player = go.GetComponent<Player>();
             player.Fork = fork.transform;
             player.PalletLocator = Make.Obj("PalletLocator", go.transform).transform;
             player.PalletLocator.localPosition = new Vector3(0, 2.5f, 0);
@@ -197,12 +195,12 @@ namespace Example
             var centerOfMass = Make.Obj("CenterOfMass", go.transform);
             centerOfMass.transform.localPosition = new Vector3(0, 0.5f, 0);
             var controller = go.AddComponent<ForkliftController>();
-            Set(controller, "WheelColliders", colliders);
-            Set(controller, "WheelMeshes", meshes);
-            Set(controller, "centerOfMassOffset", centerOfMass.transform);
-            Set(controller, "MaximumSteerAngle", 45f);
-            Set(controller, "Topspeed", 20f);
-            Set(controller, "SpeedType", SpeedType.KPH);
+            Make.Field(controller, "WheelColliders", colliders);
+            Make.Field(controller, "WheelMeshes", meshes);
+            Make.Field(controller, "centerOfMassOffset", centerOfMass.transform);
+            Make.Field(controller, "MaximumSteerAngle", 45f);
+            Make.Field(controller, "Topspeed", 20f);
+            Make.Field(controller, "SpeedType", SpeedType.KPH);
 
             var op = Make.Obj("Operator", go.transform);
             op.transform.localPosition = new Vector3(0, 1, -0.2f);
@@ -241,27 +239,8 @@ namespace Example
             shadowRenderer.RendTextMatHigh = Material("ShadowHigh");
             shadowRenderer.RendTextMatLow = Material("ShadowLow");
 
-            Part(go.transform, "Hat", CustomizablePosition.Hat, false, 0, 2.2f, -0.2f);
-            Part(go.transform, "Spoiler", CustomizablePosition.Spoiler, false, 0, 2, -1);
-            Part(fork.transform, "Forks", CustomizablePosition.Fork, false, 0, 0, 0);
-            Part(go.transform, "Decals", CustomizablePosition.Decals, true, 0, 1, 0);
-            var parts = Make.Add<CustomizeMap>("CustomizeMap");
-            var models = new[] { Customizables.HardHat, Customizables.Sombrero, Customizables.FruitHat, Customizables.McHelmet,
-                Customizables.SportSpoiler, Customizables.MassiveSpoiler, Customizables.StandardForks };
-            foreach (var part in models)
-                parts.Entries.Add(new CustomizeMap.Entry { Key = part, Value = Engine.NewPrefab(part.ToString()) });
-            var textures = Make.Add<CustomizeTextureMap>("CustomizeTextureMap");
-            textures.Entries.Add(new CustomizeTextureMap.Entry { Key = Customizables.FlamesDecals, Value = Texture(Color.red) });
-            textures.Entries.Add(new CustomizeTextureMap.Entry { Key = Customizables.RainbowDecals, Value = Texture(Color.magenta) });
+            Make.Customizable(go.transform, fork.transform);
             return go;
-        }
-
-        static void Part(Transform parent, string name, CustomizablePosition position, bool texture, float x, float y, float z)
-        {
-            var go = texture ? Renderer(name, parent, x, y, z).gameObject : Spot(name, parent, x, y, z).gameObject;
-            var part = go.AddComponent<CustomizablePart>();
-            part.PositionType = position;
-            part.SwitchTextureOnly = texture;
         }
 
         /// <summary>Ten pallet types, some at skill 0, the rest unlocked by deliveries; six positions from difficulty -1 up.</summary>
@@ -317,7 +296,7 @@ namespace Example
             pallet.HelperRenderer = Renderer("Helper", go.transform, 0, 0.06f, -1);
             pallet.PalletType = type;
             pallet.SkillLevel = skill;
-            Need<SpeechBubbleController>(go).SpeechBubblePrefab = bubble;
+            go.GetComponent<SpeechBubbleController>().SpeechBubblePrefab = bubble;
             var light = go.AddComponent<LightmapLightApproximatorV2>();
             light.Mask = 1;
             light.UpdateInterval = 0.5f;
@@ -389,8 +368,8 @@ namespace Example
             gameMenu.ResetForkliftButton = Make.Button("ResetForkliftButton", menu.transform, "Reset forklift");
             gameMenu.TimeTrialButton = Make.Button("TimeTrialButton", menu.transform, "Time trial");
             gameMenu.InstructionsButton = Make.Button("InstructionsButton", menu.transform, "Instructions");
-            AudioButton(menu.transform, "MusicButton", global::AudioButton.AudioGroup.Music);
-            AudioButton(menu.transform, "SfxButton", global::AudioButton.AudioGroup.Sfx);
+            Make.AudioBtn("MusicButton", menu.transform, AudioButton.AudioGroup.Music);
+            Make.AudioBtn("SfxButton", menu.transform, AudioButton.AudioGroup.Sfx);
             Make.Button("MainMenuButton", menu.transform, "Main menu").gameObject.AddComponent<LoadSceneButton>().SceneName = SceneLoader.Scene.Menu;
             Make.Button("QuitButton", menu.transform, "Quit").gameObject.AddComponent<QuitButton>();
             gameMenu.CloseButton = Systems.CloseButton(menu, "CloseButton");
@@ -398,7 +377,6 @@ namespace Example
 
             var popup = Engine.NewPrefab("PalletDeliveredPopup");
             popup.AddComponent<Link>();
-            popup.AddComponent<PalletDeliveredPopup>();
             var popup3D = popup.AddComponent<PalletDeliveredPopup3D>();
             popup3D.Title = Make.Add<TextMesh>("Title", popup.transform);
             popup3D.Stats1 = Make.Add<TextMesh>("Stats1", popup.transform);
@@ -431,18 +409,8 @@ namespace Example
             hud.PalletDeliveredFlavorTextPrefab = flavor;
 
             hud.AnimatedTextPrefab = Engine.NewPrefab("AnimatedText");
-            hud.AnimatedTextPrefab.AddComponent<RectTransform>();
             hud.AnimatedTextPrefab.AddComponent<Text>();
             hud.AnimatedTextPrefab.AddComponent<TextEffectAnimator>();
-        }
-
-        static void AudioButton(Transform parent, string name, AudioButton.AudioGroup group)
-        {
-            var button = Make.Button(name, parent, group.ToString()).gameObject.AddComponent<AudioButton>();
-            button.Type = group;
-            button.Icon = button.GetComponent<Image>();
-            button.Icon.sprite = Sprite(Color.white);
-            button.OffStateSprite = Sprite(Color.gray);
         }
 
         /// <summary>
@@ -502,24 +470,6 @@ namespace Example
                 for (int y = 0; y < 4; y++)
                     tex.SetPixel(x, y, color);
             return tex;
-        }
-
-        static Sprite Sprite(Color color)
-        {
-            return UnityEngine.Sprite.Create(Texture(color), new Rect(0, 0, 4, 4), Vector2.zero);
-        }
-
-        /// <summary>The component, added unless a RequireComponent already brought it.</summary>
-        static T Need<T>(GameObject go) where T : Component
-        {
-            var c = go.GetComponent<T>();
-            return c != null ? c : go.AddComponent<T>();
-        }
-
-        /// <summary>Sets a private serialized field, as the editor does.</summary>
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

@@ -1,11 +1,12 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Example
 {
     /// <summary>
-    /// Small builders the scene layouts share: plain objects, texts, buttons and full-screen panels.
+    /// Small builders the scene layouts share: plain objects, texts, buttons, sound buttons, customizable parts.
     /// </summary>
     public static class Make
     {
@@ -34,22 +35,63 @@ namespace Example
         /// <summary>A Button with an Image and a child Text named "Text".</summary>
         public static Button Button(string name, Transform parent, string label = null)
         {
-            var go = Obj(name, parent, typeof(RectTransform), typeof(Image));
-            var button = go.AddComponent<Button>();
+            var button = Obj(name, parent, typeof(Image)).AddComponent<Button>();
             if (label != null)
-                Text("Text", go.transform, label);
+                Text("Text", button.transform, label);
             return button;
         }
 
-        /// <summary>A raycast-blocking Image stretched over the whole screen.</summary>
-        public static GameObject Panel(string name, Transform parent)
+        /// <summary>A music or sound button whose icon sprites are named NAME + "On" / "Off".</summary>
+        public static void AudioBtn(string name, Transform parent, AudioButton.AudioGroup group)
         {
-            var go = Obj(name, parent, typeof(RectTransform));
-            var rect = go.GetComponent<RectTransform>();
-            rect.anchorMin = Vector2.zero;
-            rect.anchorMax = Vector2.one;
-            go.AddComponent<Image>().raycastTarget = true;
-            return go;
+            var audio = Button(name, parent).gameObject.AddComponent<AudioButton>();
+            audio.Type = group;
+            audio.Icon = audio.GetComponent<Image>();
+            audio.Icon.sprite = Icon(name + "On");
+            audio.OffStateSprite = Icon(name + "Off");
+        }
+
+        static Sprite Icon(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>
+        /// A forklift's hat, spoiler, forks and decals, and the part models and decal textures their CustomizableParts look up.
+        /// </summary>
+        public static void Customizable(Transform body, Transform fork)
+        {
+            Part("Hat", body, CustomizablePosition.Hat);
+            Part("Spoiler", body, CustomizablePosition.Spoiler);
+            Part("Forks", fork, CustomizablePosition.Fork);
+            var decals = Part("Decals", body, CustomizablePosition.Decals);
+            decals.SwitchTextureOnly = true;
+            decals.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+
+            var go = new GameObject("Customizing");
+            var models = go.AddComponent<CustomizeMap>();
+            var parts = new[] { Customizables.HardHat, Customizables.Sombrero, Customizables.FruitHat, Customizables.McHelmet,
+                Customizables.SportSpoiler, Customizables.MassiveSpoiler, Customizables.StandardForks };
+            foreach (var part in parts)
+                models.Entries.Add(new CustomizeMap.Entry { Key = part, Value = Engine.NewPrefab(part.ToString()) });
+            var textures = go.AddComponent<CustomizeTextureMap>();
+            foreach (var part in new[] { Customizables.FlamesDecals, Customizables.RainbowDecals })
+                textures.Entries.Add(new CustomizeTextureMap.Entry { Key = part, Value = new Texture2D(4, 4) { name = part.ToString() } });
+        }
+
+        static CustomizablePart Part(string name, Transform parent, CustomizablePosition position)
+        {
+            var part = Add<CustomizablePart>(name, parent);
+            part.PositionType = position;
+            return part;
+        }
+
+        /// <summary>Sets a private serialized field, as the editor does.</summary>
+        public static void Field(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

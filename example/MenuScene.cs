@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -28,8 +27,8 @@ namespace Example
             Make.Text("BuildVersion", c).gameObject.AddComponent<BuildVersionLabel>();
             if (demo)
                 Make.Text("KillSwitch", c).gameObject.AddComponent<KillSwitch>();
-            AudioBtn("MusicBtn", c, AudioButton.AudioGroup.Music);
-            AudioBtn("SoundBtn", c, AudioButton.AudioGroup.Sfx);
+            Make.AudioBtn("MusicBtn", c, AudioButton.AudioGroup.Music);
+            Make.AudioBtn("SoundBtn", c, AudioButton.AudioGroup.Sfx);
 
             var menu = Make.Obj("Menu", c, typeof(RectTransform)).AddComponent<Menu>();
             var m = menu.transform;
@@ -57,9 +56,6 @@ namespace Example
             customize.UnlockButton.gameObject.AddComponent<IAPButton>();
             customize.UnlockButton.gameObject.AddComponent<Anim>();
             menu.SettingsPanelPC = Panel("SettingsPanelPC", "Settings");
-            menu.SettingsPanelPC.AddComponent<SettingsPanelPC>();
-            Make.Add<GraphicsPanel>("Graphics", menu.SettingsPanelPC.transform);
-            Make.Add<ForceFeedbackOption>("ForceFeedback", menu.SettingsPanelPC.transform);
             menu.CustomizePanelPC = Panel("CustomizePanelPC", "Customize");
             var customizePC = menu.CustomizePanelPC.AddComponent<CustomizePanelPC>();
             customizePC.ButtonContainer = Make.Obj("Options", menu.CustomizePanelPC.transform, typeof(RectTransform)).transform;
@@ -67,7 +63,6 @@ namespace Example
             customizePC.UnlockText = Make.Text("UnlockText", menu.CustomizePanelPC.transform);
 
             Make.Obj("Subtitle", null, typeof(TextMesh)).AddComponent<RandomSubtitle>();
-            Customizing();
             Showcase();
         }
 
@@ -76,23 +71,6 @@ namespace Example
             var button = Make.Button(name, parent, label);
             button.gameObject.AddComponent<Anim>();
             return button;
-        }
-
-        static void AudioBtn(string name, Transform parent, AudioButton.AudioGroup type)
-        {
-            var button = Make.Button(name, parent);
-            var audio = button.gameObject.AddComponent<AudioButton>();
-            audio.Type = type;
-            audio.Icon = button.GetComponent<Image>();
-            audio.Icon.sprite = Icon(name + "On");
-            audio.OffStateSprite = Icon(name + "Off");
-        }
-
-        static Sprite Icon(string name)
-        {
-            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-            sprite.name = name;
-            return sprite;
         }
 
         /// <summary>A panel prefab with a title and a close button.</summary>
@@ -150,27 +128,12 @@ namespace Example
             return go;
         }
 
-        /// <summary>Part models and decal textures the showcase's CustomizableParts look up.</summary>
-        static void Customizing()
-        {
-            var go = new GameObject("Customizing");
-            var models = go.AddComponent<CustomizeMap>();
-            var parts = new[] { Customizables.HardHat, Customizables.Sombrero, Customizables.FruitHat, Customizables.McHelmet,
-                Customizables.SportSpoiler, Customizables.MassiveSpoiler, Customizables.StandardForks };
-            foreach (var part in parts)
-                models.Entries.Add(new CustomizeMap.Entry { Key = part, Value = Engine.NewPrefab(part.ToString()) });
-            var textures = go.AddComponent<CustomizeTextureMap>();
-            foreach (var part in new[] { Customizables.FlamesDecals, Customizables.RainbowDecals })
-                textures.Entries.Add(new CustomizeTextureMap.Entry { Key = part, Value = new Texture2D(4, 4) { name = part.ToString() } });
-        }
-
         /// <summary>The showcase forklift: the gameplay parts MenuForklift switches off, and the customizable parts.</summary>
         static void Showcase()
         {
             var go = new GameObject("MenuForklift");
             var t = go.transform;
             go.AddComponent<MenuForklift>().LightColor = Color.white;
-            go.AddComponent<Rigidbody>();
             go.AddComponent<PhysicsRotator>();
             var box = go.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 1, 0);
@@ -201,32 +164,14 @@ namespace Example
                 wheels[i] = Make.Obj("Wheel" + i, t, typeof(WheelCollider), typeof(WheelEffects)).GetComponent<WheelCollider>();
                 meshes[i] = Make.Obj("WheelMesh" + i, t);
             }
-            Field(controller, "WheelColliders", wheels);
-            Field(controller, "WheelMeshes", meshes);
-            Field(controller, "centerOfMassOffset", Make.Obj("CenterOfMass", t).transform);
+            Make.Field(controller, "WheelColliders", wheels);
+            Make.Field(controller, "WheelMeshes", meshes);
+            Make.Field(controller, "centerOfMassOffset", Make.Obj("CenterOfMass", t).transform);
 
             var pallet = Make.Add<Pallet>("Pallet", fork.Fork);
             pallet.HelperRenderer = Make.Add<MeshRenderer>("PalletHelper", pallet.transform);
 
-            Part("Hat", t, CustomizablePosition.Hat);
-            Part("Spoiler", t, CustomizablePosition.Spoiler);
-            Part("Forks", fork.Fork, CustomizablePosition.Fork);
-            var decals = Part("Decals", t, CustomizablePosition.Decals);
-            decals.SwitchTextureOnly = true;
-            decals.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        }
-
-        static CustomizablePart Part(string name, Transform parent, CustomizablePosition position)
-        {
-            var part = Make.Add<CustomizablePart>(name, parent);
-            part.PositionType = position;
-            return part;
-        }
-
-        /// <summary>Sets a private serialized field, as the editor would.</summary>
-        static void Field(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            Make.Customizable(t, fork.Fork);
         }
     }
 }

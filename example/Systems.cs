@@ -9,7 +9,6 @@ namespace Example
         public static void Build()
         {
             var go = new GameObject("Systems");
-            Object.DontDestroyOnLoad(go);
             go.AddComponent<Persistent>();
             go.AddComponent<SceneLoader>();
             var dialogs = go.AddComponent<GenericDialogManager>();
@@ -38,7 +37,7 @@ namespace Example
             var rect = go.AddComponent<RectTransform>();
             rect.anchorMin = Vector2.zero;
             rect.anchorMax = Vector2.one;
-            go.AddComponent<Image>().raycastTarget = true;
+            go.AddComponent<Image>();
             return go;
         }
 

@@ -13,14 +13,10 @@ namespace Achievements
         {
             get
             {
-                // Also fills a cleared save, so every achievement stays listed.
+                // A new or cleared save starts from the default list.
                 var list = Dependencies.Get<Persistent>().SavedData.AchievementData;
-                foreach (var achievement in AchievementDefaults.Create())
-                {
-                    if (!list.Exists(a => a.Id == achievement.Id))
-                        list.Add(achievement);
-                }
-
+                if (list.Count == 0)
+                    list.AddRange(AchievementDefaults.Create());
                 return list;
             }
         }

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 public class ClosePanelButton : MonoBehaviour
 {
-    // When null, the panel is the object right under the Canvas that holds this button.
     public GameObject Panel;
 
     void Start()
@@ -18,14 +17,6 @@ public class ClosePanelButton : MonoBehaviour
 
     public IEnumerator Close()
     {
-        if (Panel == null)
-        {
-            Transform t = transform;
-            while (t.parent.GetComponent<Canvas>() == null)
-                t = t.parent;
-            Panel = t.gameObject;
-        }
-
         var anims = Panel.GetComponentsInChildren<Anim>();
         int doneCount = 0;
         foreach (var anim in anims)

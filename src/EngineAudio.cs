@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Loops the engine sound with its pitch following the forklift's speed, muted while sound effects are off.
 /// </summary>
+[RequireComponent(typeof(AudioSource))]
 public class EngineAudio : MonoBehaviour
 {
     const float idlePitch = 0.8f;
@@ -15,8 +16,6 @@ public class EngineAudio : MonoBehaviour
     void Awake()
     {
         source = GetComponent<AudioSource>();
-        if (source == null)
-            source = gameObject.AddComponent<AudioSource>();
         source.loop = true;
         body = GetComponentInParent<Rigidbody>();
     }

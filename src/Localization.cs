@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Texts from the "strings" resource: key=value lines, # comments, \n for a line break.
+/// Texts from the "strings" resource: key=value lines, {0} and on filled with args.
 /// </summary>
 public static class Localization
 {
@@ -14,10 +14,7 @@ public static class Localization
             Load();
 
         string text;
-        if (!texts.TryGetValue(key, out text))
-            return key;
-
-        return args.Length > 0 ? string.Format(text, args) : text;
+        return texts.TryGetValue(key, out text) ? string.Format(text, args) : key;
     }
 
     static void Load()
@@ -26,11 +23,11 @@ public static class Localization
         foreach (var raw in Resources.Load<TextAsset>("strings").text.Split('\n'))
         {
             string line = raw.Trim();
-            if (line.Length == 0 || line.StartsWith("#"))
+            if (line.Length == 0)
                 continue;
 
             int eq = line.IndexOf('=');
-            texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+            texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
         }
     }
 }

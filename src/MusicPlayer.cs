@@ -30,7 +30,6 @@ public class MusicPlayer : MonoBehaviour
     {
         source.clip = Music;
         source.loop = true;
-        source.mute = !Dependencies.Get<Persistent>().SavedData.MusicEnabled;
         source.Play();
     }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// </summary>
 public static class Promotions
 {
-    public static readonly List<RankConfig> Ranks = new List<RankConfig>
+    static readonly List<RankConfig> Ranks = new List<RankConfig>
     {
         new RankConfig("Trainee", 1),
         new RankConfig("Apprentice", 3),
@@ -44,10 +44,6 @@ public static class Promotions
         int delivered = Dependencies.Get<Persistent>().SavedData.PalletsDelivered;
         var rank = Ranks.Find(r => r.Deliveries == delivered);
         if (rank != null)
-        {
-            var ev = new Mevent(Mevent.MeventType.NewRank);
-            ev.Rank = rank;
-            MeventDispatcher<Mevent>.Instance.DispatchMevent(ev);
-        }
+            MeventDispatcher<Mevent>.Instance.DispatchMevent(new Mevent(Mevent.MeventType.NewRank) { Rank = rank });
     }
 }

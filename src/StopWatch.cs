@@ -7,24 +7,23 @@ public class StopWatch
 {
     float startTime;
     float stopTime;
-
-    public bool Running { get; private set; }
+    bool running;
 
     public void Start()
     {
         startTime = Time.time;
-        Running = true;
+        running = true;
     }
 
     public void Stop()
     {
         stopTime = Time.time;
-        Running = false;
+        running = false;
     }
 
     public float Seconds
     {
-        get { return (Running ? Time.time : stopTime) - startTime; }
+        get { return (running ? Time.time : stopTime) - startTime; }
     }
 
     /// <summary>

@@ -16,7 +16,8 @@ public class TimeTrial : MonoBehaviour
     }
 
     public List<PathCheckpoints> Paths = new List<PathCheckpoints>();
-    public float Radius = 3f;
+
+    const float radius = 3f;
 
     public StopWatch StopWatch { get; private set; }
 
@@ -73,7 +74,7 @@ public class TimeTrial : MonoBehaviour
 
         Vector3 offset = Dependencies.Get<Player>().transform.position - NextCheckpoint.position;
         offset.y = 0;
-        if (offset.magnitude > Radius)
+        if (offset.magnitude > radius)
             return;
 
         CheckpointsCompleted++;

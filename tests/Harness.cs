@@ -1,20 +1,21 @@
 using System;
 using System.IO;
+using System.Linq;
+using Achievements;
 using Example;
 using UnityEngine;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
-    /// <summary>Boots the game through the start's builders, each test with a fresh save folder.</summary>
+    /// <summary>Boots the game through the start's builders, each test with a fresh save folder; look-ups the tests share.</summary>
     static class Harness
     {
         public static string NewData()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "forklift-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
+            return Path.Combine(Path.GetTempPath(), "forklift-tests", Guid.NewGuid().ToString("N"));
         }
 
         public static Commands Boot(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string data = null, bool demo = false)
@@ -26,12 +27,31 @@ namespace Tests
         }
 
         /// <summary>Free play in the Level, from the menu's Play button.</summary>
-        public static Commands Level(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string data = null)
+        public static Commands Level(RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
         {
-            var commands = Boot(platform, data);
+            var commands = Boot(platform);
             commands.Run("click PlayBtn");
             Engine.Run(1);
             return commands;
         }
+
+        /// <summary>Free play on a new save, the PC tutorial continued so pallets spawn.</summary>
+        public static Commands FreePlay()
+        {
+            var c = Level();
+            c.Run("click ContinueBtn");
+            Engine.Run(0.5f);
+            return c;
+        }
+
+        public static GameObject Obj(string name) => Engine.SceneObjects.FirstOrDefault(g => g.name == name);
+        public static T Find<T>() where T : Component => Engine.SceneObjects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+        public static string Text(string name) => Obj(name).GetComponent<Text>().text;
+        public static Persistent Pers => Dependencies.Get<Persistent>();
+        public static SavedData Save => Pers.SavedData;
+        public static AchievementData Achi(AchievementType type) => Dependencies.Get<AchievementsManager>().GetAchievement(type);
+
+        public static void Hit(Pallet pallet, float speed)
+            => Engine.SendMessageTo(pallet.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = new Vector3(0, 0, speed) });
     }
 }

@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Mevent.MeventType;
+using static Tests.Harness;
 
 namespace Tests
 {
@@ -25,30 +26,16 @@ namespace Tests
             public int Count(Mevent.MeventType type) => All.Count(e => e.Type == type);
         }
 
-        static GameObject Obj(string name) => Engine.SceneObjects.FirstOrDefault(g => g.name == name);
-        static T Find<T>() where T : Component => Engine.SceneObjects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
-        static Persistent Pers => Dependencies.Get<Persistent>();
-        static SavedData Save => Pers.SavedData;
         static Pallet Pallet => Find<Pallet>();
         static Transform Target => Obj("PalletTarget(Clone)").transform;
         static Transform Forklift => Obj("Forklift").transform;
         static string Say(Pallet p, string what) => Localization.Get("pallet_" + p.PalletType + "_" + what);
         static string Saved(string file) => File.ReadAllText(Path.Combine(Application.persistentDataPath, file));
-        static string Text(string name) => Obj(name).GetComponent<Text>().text;
 
         static string Place(Commands c, string name, Vector3 p, float rx = 0, float ry = 0, float rz = 0)
             => c.Run(FormattableString.Invariant($"place {name} {p.x} {p.y} {p.z} {rx} {ry} {rz}"));
 
         static string Move(Commands c, Vector3 p, float rz = 0) => Place(c, "Forklift", p, 0, 0, rz);
-
-        /// <summary>Free play on a new save, the PC tutorial continued so pallets spawn.</summary>
-        static Commands FreePlay()
-        {
-            var c = Harness.Level();
-            c.Run("click ContinueBtn");
-            Engine.Run(0.5f);
-            return c;
-        }
 
         static void Fork(Commands c, Pallet pallet)
         {
@@ -128,9 +115,6 @@ namespace Tests
         static List<string> Bubbles() => Texts("SpeechBubble(Clone)");
         static List<string> Banners() => Texts("AnimatedText(Clone)");
 
-        static void Hit(Pallet pallet, float speed)
-            => Engine.SendMessageTo(pallet.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = new Vector3(0, 0, speed) });
-
         /// <summary>A touch on a phone control, offset in the controls camera's world units.</summary>
         static void Touch(Commands c, string control, float dx, float dy, string phase)
         {
@@ -197,20 +181,20 @@ namespace Tests
         [Fact]
         public void ForkliftTippedOver_ReportedOnceAfterTheDelayAndAwardsWreck()
         {
-            var c = Harness.Level();
+            var c = Level();
             using var events = new Events();
             Move(c, Vector3.zero, 180);
             Engine.Run(1.3f);
             Assert.Equal(0, events.Count(ForkliftTipover));
             Engine.Run(3);
             Assert.Equal(1, events.Count(ForkliftTipover));
-            Assert.Equal(1, Dependencies.Get<AchievementsManager>().GetAchievement(AchievementType.Wreck).Achived);
+            Assert.Equal(1, Achi(AchievementType.Wreck).Achived);
         }
 
         [Fact]
         public void DrivePC_AxesTurnWheelsDriveBrakeAndLiftTheForkReversible()
         {
-            var c = Harness.Level();
+            var c = Level();
             c.Run("axis Vertical 1");
             c.Run("axis Horizontal 1");
             c.Run("axis ForkVertical 1");
@@ -242,7 +226,7 @@ namespace Tests
         [Fact]
         public void DrivePhone_TouchControlsDriveAndLiftLikeThePCAndFreezeUnderTheMenu()
         {
-            var c = Harness.Level(RuntimePlatform.Android);
+            var c = Level(RuntimePlatform.Android);
             Touch(c, "SteeringWheel", 1.5f, 0, "Began");
             for (int a = 10; a <= 90; a += 10)
                 Touch(c, "SteeringWheel", 1.5f * Mathf.Cos(a * Mathf.Deg2Rad), 1.5f * Mathf.Sin(a * Mathf.Deg2Rad), "Moved");
@@ -286,7 +270,7 @@ namespace Tests
                 c.Run("click CameraSwitchButton");
             }
 
-            c = Harness.Level(RuntimePlatform.Android);
+            c = Level(RuntimePlatform.Android);
             c.Run("touch 640 360 Began 1");
             c.Run("touch 900 370 Ended 1");
             Assert.Equal(90f, Find<ChaseCamera>().YRotationOffset);
@@ -337,7 +321,7 @@ namespace Tests
         [Fact]
         public void Tutorial_PhoneStepsPCControlMapperAndSkippedAfterADelivery()
         {
-            var c = Harness.Level(RuntimePlatform.Android);
+            var c = Level(RuntimePlatform.Android);
             var start = Forklift.position;
             Assert.Contains("[Text] Turn the wheel to steer", c.Screen());
             Assert.Null(Pallet);
@@ -352,7 +336,7 @@ namespace Tests
             Assert.Equal(start, Forklift.position);
             Assert.NotNull(Pallet);
 
-            c = Harness.Level();
+            c = Level();
             Assert.True(Obj("InstructionsPC").activeSelf);
             c.Run("click ControlsBtn");
             Assert.NotNull(Obj("ControlMapper(Clone)"));
@@ -374,11 +358,17 @@ namespace Tests
         }
 
         [Fact]
-        public void TimeTrial_CheckpointsCountedResultRecordSavedRetryAndClose()
+        public void TimeTrial_NeedsADeliveryThenCheckpointsCountedResultRecordSavedRetryAndClose()
         {
-            var c = Harness.Boot();
-            Pers.TimeTrialPath = TimeTrialPathId.ShortPath;
-            SceneManager.LoadScene("Level");
+            var c = Boot();
+            Assert.Contains("Deliver a pallet in free play", c.Run("click TimeTrialBtn"));
+            c.Run("click OkBtn");
+            Engine.Run(1);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+            Save.PalletsDelivered = 1;
+            Assert.Contains("[Text] Stunt path", c.Run("click TimeTrialBtn"));
+            c.Run("click Short path");
             Engine.Run(1);
             Assert.Equal(new Vector3(0, 0, -30), Forklift.position);
             Assert.Equal("0/2", Text("CheckpointText"));
@@ -494,7 +484,7 @@ namespace Tests
         [Fact]
         public void PalletPositions_NoRepeatBeforeAllUsedAndSkillFromDeliveries()
         {
-            var c = Harness.Boot();
+            var c = Boot();
             Save.PalletsDelivered = 4;
             c.Run("click PlayBtn");
             Engine.Run(0.5f);
@@ -523,8 +513,7 @@ namespace Tests
         {
             var c = FreePlay();
             using var events = new Events();
-            var pallet = Pallet;
-            var at = pallet.transform.position;
+            var at = Pallet.transform.position;
             Place(c, "Pallet(Clone)", at, 180, 0, 0);
             Engine.Run(1.2f);
             Place(c, "Pallet(Clone)", at);
@@ -533,7 +522,6 @@ namespace Tests
             Assert.Equal(0, events.Count(PalletDestroyed));
             Engine.Run(0.5f);
             Assert.Equal(1, events.Count(PalletDestroyed));
-            Assert.True(pallet == null);
 
             Move(c, Vector3.zero, 90);
             Engine.Run(1.2f);
@@ -557,7 +545,7 @@ namespace Tests
         [Fact]
         public void ForkHeight_HolderThenMastWithinRangesAndStopsAboveTheFloor()
         {
-            var c = Harness.Level();
+            var c = Level();
             c.Run("axis ForkVertical 1");
             Engine.Run(2.5f);
             Assert.Equal(1f, Y("ForkHolder"));

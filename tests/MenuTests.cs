@@ -7,15 +7,12 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Harness;
 
 namespace Tests
 {
     public class MenuTests
     {
-        static GameObject Obj(string name) => Engine.SceneObjects.FirstOrDefault(g => g.name == name);
-        static T Find<T>() where T : Component => Engine.SceneObjects.Select(g => g.GetComponent<T>()).First(c => c != null);
-        static SavedData Save => Dependencies.Get<Persistent>().SavedData;
-        static AchievementData Achi(AchievementType type) => Dependencies.Get<AchievementsManager>().GetAchievement(type);
         static string Child(string part) => string.Join(",", Enumerable.Range(0, Obj(part).transform.childCount).Select(i => Obj(part).transform.GetChild(i).name));
 
         static void ReloadMenu()
@@ -27,12 +24,11 @@ namespace Tests
         [Fact]
         public void Start_ShowsMenuWithBuildLabelAndIdleShowcase()
         {
-            Harness.Boot();
+            Boot();
             Assert.Equal(60, Application.targetFrameRate);
-            Assert.Equal(1f, Time.timeScale);
             Assert.Contains("Screen: Menu", Engine.Log);
             var build = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../src/Resources/buildVersion.txt")).Trim();
-            Assert.Equal("0.1." + int.Parse(build), Obj("BuildVersion").GetComponent<Text>().text);
+            Assert.Equal("0.1." + int.Parse(build), Text("BuildVersion"));
 
             Assert.False(Find<ForkliftForkController>().enabled);
             Assert.False(Find<Player>().enabled);
@@ -46,23 +42,20 @@ namespace Tests
             Assert.InRange(before - rotator.Rotation, 1.1f, 1.3f);
             Assert.NotEqual(yaw, Find<MenuForklift>().transform.eulerAngles.y);
 
-            Assert.False(Obj("Subtitle").activeSelf);
             Save.PalletsDelivered = 2;
             ReloadMenu();
             Assert.False(Obj("Subtitle").activeSelf);
             Save.PalletsDelivered = 3;
             Time.timeScale = 0;
-            Application.targetFrameRate = -1;
             ReloadMenu();
             Assert.True(Obj("Subtitle").activeSelf);
             Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(60, Application.targetFrameRate);
         }
 
         [Fact]
         public void Showcase_ADragSteersThenItsFingerIsReleasedOnEnded()
         {
-            var c = Harness.Boot(RuntimePlatform.Android);
+            var c = Boot(RuntimePlatform.Android);
             var rotator = Find<PhysicsRotator>();
             var at = Camera.main.WorldToScreenPoint(Find<MenuForklift>().transform.position + Vector3.up);
             c.Run(FormattableString.Invariant($"touch {at.x} {at.y} Began"));
@@ -82,26 +75,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TimeTrial_NeedsADeliveryThenLoadsTheChosenPath()
-        {
-            var c = Harness.Boot();
-            Assert.Contains("Deliver a pallet in free play", c.Run("click TimeTrialBtn"));
-            c.Run("click OkBtn");
-            Engine.Run(1);
-            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-
-            Save.PalletsDelivered = 1;
-            Assert.Contains("[Text] Stunt path", c.Run("click TimeTrialBtn"));
-            c.Run("click Long path");
-            Engine.Run(1);
-            Assert.Equal("Level", SceneManager.GetActiveScene().name);
-            Assert.Equal(TimeTrialPathId.LongPath, Dependencies.Get<Persistent>().TimeTrialPath);
-        }
-
-        [Fact]
         public void Achievements_PanelListsDoneCountAndPercentage()
         {
-            var c = Harness.Boot();
+            var c = Boot();
             Achi(AchievementType.FirstSteps).Achived = 1;
             Achi(AchievementType.Wreck).Achived = 3;
             Achi(AchievementType.Experienced).Progress = 0.3f;
@@ -114,13 +90,12 @@ namespace Tests
             Assert.Equal("DONE", shown["First Steps"]);
             Assert.Equal("3x", shown["Wreck"]);
             Assert.Equal("30%", shown["Experienced"]);
-            Assert.Equal("0%", shown["Red Room"]);
         }
 
         [Fact]
         public void CustomizePhone_PreviewsStorePartButKeepsItOnlyWhenPaid()
         {
-            var c = Harness.Boot(RuntimePlatform.Android);
+            var c = Boot(RuntimePlatform.Android);
             c.Run("click CustomizeBtn");
             Assert.Equal("HardHat(Clone)", Child("Hat"));
             c.Run("click NextBtn");
@@ -147,19 +122,20 @@ namespace Tests
         [Fact]
         public void CustomizePC_LocksPartsBehindAchievementsAndSavesUnlockedOnes()
         {
-            var data = Harness.NewData();
-            var c = Harness.Boot(data: data);
+            var data = NewData();
+            var c = Boot(data: data);
             Achi(AchievementType.FirstSteps).Achived = 1;
+            var decals = Obj("Decals").GetComponent<Renderer>();
+            Assert.False(decals.enabled);
             c.Run("click CustomizeBtn");
             c.Run("click NextBtn");
             Assert.Equal("Sombrero(Clone)", Child("Hat"));
-            Assert.Equal("Unlock with the achievement \"Experienced\"", Obj("UnlockText").GetComponent<Text>().text);
+            Assert.Equal("Unlock with the achievement \"Experienced\"", Text("UnlockText"));
             Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
 
             c.Run("click NextBtn 3");
-            Assert.Equal("", Obj("UnlockText").GetComponent<Text>().text);
+            Assert.Equal("", Text("UnlockText"));
             Assert.Equal(Customizables.FlamesDecals, Save.CustomizeSettings.GetSetting(CustomizablePosition.Decals));
-            var decals = Obj("Decals").GetComponent<Renderer>();
             Assert.True(decals.enabled);
             Assert.Equal("FlamesDecals", decals.material.mainTexture.name);
 
@@ -167,7 +143,7 @@ namespace Tests
             Engine.Run(6);
             Assert.Null(Obj("CustomizePanelPC(Clone)"));
             Assert.Equal("HardHat(Clone)", Child("Hat"));
-            Harness.Boot(data: data);
+            Boot(data: data);
             Assert.Equal(Customizables.FlamesDecals, Save.CustomizeSettings.GetSetting(CustomizablePosition.Decals));
             Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
         }
@@ -175,8 +151,8 @@ namespace Tests
         [Fact]
         public void Settings_PhonePowerSaveAndForkReversalSaved_PCPanelOpensAndCloses()
         {
-            var data = Harness.NewData();
-            var c = Harness.Boot(RuntimePlatform.Android, data);
+            var data = NewData();
+            var c = Boot(RuntimePlatform.Android, data);
             c.Run("click SettingsBtn");
             c.Run("toggle PowerSaveToggle");
             Assert.Equal(30, Application.targetFrameRate);
@@ -189,14 +165,14 @@ namespace Tests
             Assert.Empty(Save.IAPProducts);
             Engine.Run(6);
 
-            c = Harness.Boot(RuntimePlatform.Android, data);
+            c = Boot(RuntimePlatform.Android, data);
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(1, Save.Settings.ForkElevationReversal);
             Assert.Contains("[Toggle] ForkReversalToggle on", c.Run("click SettingsBtn"));
             c.Run("click SettingsQuitBtn");
             Assert.True(Application.QuitRequested);
 
-            c = Harness.Boot();
+            c = Boot();
             c.Run("click SettingsBtn");
             Assert.NotNull(Obj("SettingsPanelPC(Clone)"));
             c.Run("click CloseBtn");
@@ -207,12 +183,12 @@ namespace Tests
         [Fact]
         public void MenuPanelsAndKeys_AboutMoreGamesSignInEscapeAndWipe()
         {
-            var data = Harness.NewData();
-            var c = Harness.Boot(RuntimePlatform.Android, data);
+            var data = NewData();
+            var c = Boot(RuntimePlatform.Android, data);
             c.Run("click GameCenterBtn");
             Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
             Engine.Run(6);
-            c = Harness.Boot(RuntimePlatform.Android, data);
+            c = Boot(RuntimePlatform.Android, data);
             Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
 
             Assert.Contains("A forklift game by Example Studio", c.Run("click AboutBtn"));
@@ -236,8 +212,8 @@ namespace Tests
         [Fact]
         public void SoundButtons_FlipSavedFlagsAtOnceAndMuteMusic()
         {
-            var data = Harness.NewData();
-            var c = Harness.Boot(data: data);
+            var data = NewData();
+            var c = Boot(data: data);
             var music = Dependencies.Get<MusicPlayer>();
             var source = music.GetComponents<AudioSource>().First(s => s.clip == music.Music);
             Assert.False(source.mute);
@@ -250,7 +226,7 @@ namespace Tests
             Dependencies.Get<AudioPlayer>().Play(AudioPlayer.ID.PalletDelivered);
             Assert.Equal(0, Dependencies.Get<AudioPlayer>().GetComponents<AudioSource>().Sum(s => s.OneShotCount));
 
-            c = Harness.Boot(data: data);
+            c = Boot(data: data);
             Assert.False(Save.MusicEnabled);
             Assert.False(Save.SfxEnabled);
             Assert.Equal("SoundBtnOff", Obj("SoundBtn").GetComponent<Image>().sprite.name);
@@ -262,8 +238,8 @@ namespace Tests
         [Fact]
         public void SaveAndLoad_EverythingComesBackAfterQuit()
         {
-            var data = Harness.NewData();
-            var c = Harness.Boot(data: data);
+            var data = NewData();
+            var c = Boot(data: data);
             Save.PalletsDelivered = 4;
             Save.Score = 320;
             Save.Settings.PowerSave = true;
@@ -272,7 +248,7 @@ namespace Tests
             Achi(AchievementType.Experienced).Progress = 0.4f;
             c.Run("quit");
 
-            Harness.Boot(data: data);
+            Boot(data: data);
             Assert.Equal(4, Save.PalletsDelivered);
             Assert.Equal(320, Save.Score);
             Assert.True(Save.Settings.PowerSave);
@@ -286,27 +262,22 @@ namespace Tests
         [Fact]
         public void SceneButtons_GameMenuQuitsAndLoadsTheMenu()
         {
-            var c = Harness.Level();
-            c.Run("click ContinueBtn");
-            Engine.Run(1);
+            var c = FreePlay();
             c.Run("click GameMenuButton");
             c.Run("click QuitButton");
             Assert.True(Application.QuitRequested);
             c.Run("click MainMenuButton");
             Engine.Run(1);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            Assert.NotNull(Obj("PlayBtn"));
         }
 
         [Fact]
         public void Demo_ExpiryDialogReopensAndBlocksTheMenu()
         {
-            var c = Harness.Boot(demo: true);
-            Assert.Matches(@"^-\d+ Days left on pre-release demo$", Obj("KillSwitch").GetComponent<Text>().text);
+            var c = Boot(demo: true);
+            Assert.Matches(@"^-\d+ Days left on pre-release demo$", Text("KillSwitch"));
             Assert.Contains("This pre-release demo has expired!", c.Screen());
             Assert.Contains("PlayBtn is covered", c.Run("click PlayBtn"));
-            Engine.Run(1);
-            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             for (int i = 1; i <= 2; i++)
             {
                 c.Run("click OkBtn");

@@ -5,16 +5,16 @@ using UnityEngine;
 namespace fenladex.gui
 {
 	/// <summary>
-	/// Plays an in or out animation after Delay and raises Done once per StartAnim. This base plays
-	/// nothing visible: it only waits Duration. Runs on unscaled time, so menus animate while the
-	/// game is paused.
+	/// Plays an in or out animation after Delay, then raises Done. This base plays nothing visible:
+	/// it only waits Duration. Runs on unscaled time, so menus animate while the game is paused.
 	/// </summary>
 	public class Anim : MonoBehaviour
 	{
 		public enum InOut { In, Out }
 
 		public float Delay;
-		public float Duration = 0.3f;
+
+		protected const float Duration = 0.3f;
 
 		public event Action Done;
 
@@ -22,12 +22,11 @@ namespace fenladex.gui
 
 		public void StartAnim(InOut inOut, bool doInstantly = false)
 		{
-			// A running animation is cut short (its Done raised) so the newest one decides the end state.
+			// A running animation is cut short without Done, so the newest one decides the end state.
 			if (tween != null)
 			{
 				tween.Kill();
 				tween = null;
-				RaiseDone();
 			}
 
 			if (doInstantly)

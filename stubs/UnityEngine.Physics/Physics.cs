@@ -89,7 +89,8 @@ namespace UnityEngine
         static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
     }
 
-    public class BoxCollider : Collider
+    // Non-Unity: the box shape that BoxCollider has and MeshCollider is taken as.
+    public abstract class BoxShapedCollider : Collider
     {
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
@@ -102,18 +103,13 @@ namespace UnityEngine
         }
     }
 
-    // Taken as a box: non-Unity center and size fields, a unit box by default.
-    public class MeshCollider : Collider
+    public class BoxCollider : BoxShapedCollider
     {
-        public Vector3 center = Vector3.zero;
-        public Vector3 size = Vector3.one;
+    }
 
-        protected override bool Box(out Vector3 c, out Vector3 s)
-        {
-            c = center;
-            s = size;
-            return true;
-        }
+    // Taken as a box: non-Unity center and size fields, a unit box by default.
+    public class MeshCollider : BoxShapedCollider
+    {
     }
 
     public struct RaycastHit

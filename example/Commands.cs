@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using fenladex.gui;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,6 +59,8 @@ namespace Example
                     var toggle = All<Toggle>().FirstOrDefault(x => x.gameObject.name == a[1]);
                     if (toggle == null)
                         reply = "no toggle " + a[1];
+                    else if (Cover(toggle) != null)
+                        reply = a[1] + " is covered by " + Cover(toggle).name;
                     else
                         toggle.isOn = !toggle.isOn;
                     Steps(2);
@@ -82,16 +85,21 @@ namespace Example
                         phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), a[3], true),
                         fingerId = a.Length > 4 ? int.Parse(a[4]) : 0,
                     };
-                    Input.SetTouches(touch);
+                    // The other fingers stay held until their Ended.
+                    var held = Enumerable.Range(0, Input.touchCount).Select(Input.GetTouch).Where(t => t.fingerId != touch.fingerId);
+                    Input.SetTouches(held.Append(touch).ToArray());
                     Engine.Step();
                     break;
                 case "wait":
                     Engine.Run(F(a[1]));
                     break;
                 case "place":
+                case "hit":
                     var go = Engine.SceneObjects.FirstOrDefault(x => x.name == a[1]);
                     if (go == null)
                         reply = "no object " + a[1];
+                    else if (a[0].ToLowerInvariant() == "hit")
+                        Engine.SendMessageTo(go, "OnCollisionEnter", new Collision { relativeVelocity = new Vector3(0, 0, F(a[2])) });
                     else
                     {
                         go.transform.position = new Vector3(F(a[2]), F(a[3]), F(a[4]));
@@ -120,7 +128,7 @@ namespace Example
             var sb = new StringBuilder();
             foreach (var go in Roots().SelectMany(r => Walk(r.transform)))
             {
-                if (!go.activeInHierarchy)
+                if (!go.activeInHierarchy || OffCanvas(go))
                     continue;
                 var text = go.GetComponent<Text>();
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
@@ -156,8 +164,8 @@ namespace Example
             return null;
         }
 
-        /// <summary>A full-screen raycast-blocking panel drawn after the button under the same root.</summary>
-        static GameObject Cover(Button button)
+        /// <summary>A full-screen raycast-blocking panel drawn after the button or toggle under the same root.</summary>
+        static GameObject Cover(Selectable button)
         {
             var root = button.transform;
             while (root.parent != null)
@@ -177,8 +185,25 @@ namespace Example
 
         static IEnumerable<T> All<T>() where T : Behaviour
         {
-            return Roots().SelectMany(r => Walk(r.transform)).Where(go => go.activeInHierarchy)
+            return Roots().SelectMany(r => Walk(r.transform)).Where(go => go.activeInHierarchy && !OffCanvas(go))
                 .Select(go => go.GetComponent<T>()).Where(c => c != null);
+        }
+
+        /// <summary>Slid by a SlideInOut (its own or a parent's) wholly off its canvas, where the engine's screen would not show it.</summary>
+        static bool OffCanvas(GameObject go)
+        {
+            var canvas = go.GetComponentInParent<Canvas>();
+            if (canvas == null)
+                return false;
+            float width = ((RectTransform)canvas.transform).rect.width;
+            for (var t = go.transform; t != canvas.transform; t = t.parent)
+            {
+                var rect = t as RectTransform;
+                if (rect != null && t.GetComponent<SlideInOut>() != null
+                    && Mathf.Abs(t.position.x - canvas.transform.position.x) >= (width + rect.rect.width) / 2)
+                    return true;
+            }
+            return false;
         }
 
         static IEnumerable<GameObject> Roots()

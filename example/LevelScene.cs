@@ -14,8 +14,8 @@ namespace Example
     /// </summary>
     public static class LevelScene
     {
-        // Layers: 0 floor and scenery, 8 / 9 a pallet's boards on the fork's side / the other, 10 the forklift, 12 glow copies.
-        const int ActiveLayer = 8, InactiveLayer = 9, ForkliftLayer = 10, GlowLayer = 12;
+        // Layers: 0 floor, 8 / 9 a pallet's boards on the fork's side / the other, 10 the forklift, 11 scenery, 12 glow copies.
+        const int ActiveLayer = 8, InactiveLayer = 9, ForkliftLayer = 10, SceneryLayer = 11, GlowLayer = 12;
 
         static Material mat;
         static Skidmarks skidmarks;
@@ -50,7 +50,7 @@ namespace Example
             fpv.enabled = false;
             cam.AddComponent<ForkCamera>().enabled = false;
             var cinematic = cam.AddComponent<CinematicCamera>();
-            cinematic.Mask = 1;
+            cinematic.Mask = 1 | 1 << SceneryLayer;
             cinematic.enabled = false;
 
             // The touch controls' own orthographic camera, far from the level so its colliders meet no level ray.
@@ -85,21 +85,24 @@ namespace Example
 
             var moving = Make.Obj("PlatformMoving", null, typeof(BoxCollider));
             moving.tag = "MovingPlatform";
+            moving.layer = SceneryLayer;
             moving.transform.position = new Vector3(-30, 0, -60);
             var mover = moving.AddComponent<PlatformMoving>();
             mover.EaseCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             mover.Path = new List<Vector3> { Vector3.zero, new Vector3(0, 0, 10) };
             mover.PathRelativeToTransform = true;
             var rotating = Make.Obj("PlatformRotating", null, typeof(BoxCollider));
+            rotating.layer = SceneryLayer;
             rotating.transform.position = new Vector3(30, 0, -60);
             rotating.AddComponent<PlatformRotating>().EaseCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             var rotator = Make.Obj("PhysicsRotator", null, typeof(BoxCollider));
+            rotator.layer = SceneryLayer;
             rotator.transform.position = new Vector3(0, 0, -80);
             rotator.AddComponent<PhysicsRotator>().AutoRotation = true;
 
             var canvas = Make.Obj("Canvas", null, typeof(RectTransform), typeof(Canvas));
             canvas.tag = "Canvas";
-            canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+            canvas.GetComponent<RectTransform>().sizeDelta = Make.CanvasSize;
             var scroller = Make.Obj("ScrollingImage", canvas.transform, typeof(RawImage));
             scroller.GetComponent<RawImage>().texture = Texture(Color.gray);
             scroller.AddComponent<RawImageScroller>().ScrollDir = 0.1f;
@@ -113,6 +116,7 @@ namespace Example
                 var instructions = tutorial.AddComponent<InstructionsPC>();
                 instructions.ContinueBtn = Make.Button("ContinueBtn", tutorial.transform, "Continue");
                 instructions.ControlsBtn = Make.Button("ControlsBtn", tutorial.transform, "Controls");
+                instructions.ContinueBtn.onClick.AddListener(forklift.GetComponent<EnableGameObject>().EnableObject);
                 instructions.ControlsPanelPrefab = Systems.PanelPrefab("ControlMapper");
                 var mapper = instructions.ControlsPanelPrefab.AddComponent<ControlMapper>();
                 mapper.CloseButton = Make.Button("ControlMapperCloseBtn", mapper.transform, "Close");
@@ -132,6 +136,7 @@ namespace Example
                     instructions.NextBtnOffset.Add(new Vector2(0, -300));
                 }
                 instructions.NextBtn = Make.Button("NextBtn", tutorial.transform, "Next");
+                instructions.NextBtn.onClick.AddListener(forklift.GetComponent<EnableGameObject>().EnableObject);
                 instructions.ReversalSwitch = user.DirectionSwitch;
             }
         }
@@ -147,7 +152,7 @@ namespace Example
             body.size = new Vector3(1.2f, 2, 2);
             var bodyMesh = Renderer("Body", go.transform, 0, 1, 0);
             bodyMesh.gameObject.AddComponent<SetLightprobeTransform>();
-            // Hidden at load until something calls EnableObject.
+            // Hidden at load; the tutorial's Continue (PC) or Next (phone) button switches them on.
             var headlights = Make.Obj("Headlights", go.transform);
             go.AddComponent<EnableGameObject>().GameObjectToEnable = headlights;
 
@@ -165,7 +170,7 @@ namespace Example
             forkController.ForkHolder = holder.transform;
             forkController.Mast = mast.transform;
             forkController.DownRayOrigin = forkRay.transform;
-            forkController.DownRayMask = 1 | 1 << ActiveLayer;
+            forkController.DownRayMask = 1 | 1 << ActiveLayer | 1 << SceneryLayer;
             forkController.ForkAudioSource = Make.Add<AudioSource>("ForkSound", go.transform);
             forkController.ForkAudioSource.clip = Systems.Clip("Fork");
             forkController.HelperRenderer = Renderer("Helper", fork.transform, 0, 0, 1);
@@ -228,16 +233,7 @@ namespace Example
             light.AffectedRenderers = new List<Renderer> { bodyMesh };
             light.RayCasterTransforms = new List<Transform> { Spot("RayCaster", go.transform, 0, 0.3f, 0) };
 
-            var shadow = Make.Obj("ShadowCamera", go.transform, typeof(Camera));
-            shadow.transform.localPosition = new Vector3(0, 10, 0);
-            shadow.transform.localRotation = Quaternion.Euler(90, 0, 0);
-            Make.Add<Projector>("Projector", shadow.transform);
-            var shadowRenderer = shadow.AddComponent<ShadowRenderer>();
-            shadowRenderer.ReplaceShader = Shader.Find("Shadow");
-            shadowRenderer.RendTexHigh = new RenderTexture(512, 512, 16);
-            shadowRenderer.RendTexLow = new RenderTexture(128, 128, 16);
-            shadowRenderer.RendTextMatHigh = Material("ShadowHigh");
-            shadowRenderer.RendTextMatLow = Material("ShadowLow");
+            Make.ShadowCamera(go.transform, false);
 
             Make.Customizable(go.transform, fork.transform);
             return go;
@@ -297,6 +293,7 @@ namespace Example
             pallet.PalletType = type;
             pallet.SkillLevel = skill;
             go.GetComponent<SpeechBubbleController>().SpeechBubblePrefab = bubble;
+            go.GetComponent<SpeechBubbleController>().Mask = 1 << SceneryLayer;
             var light = go.AddComponent<LightmapLightApproximatorV2>();
             light.Mask = 1;
             light.UpdateInterval = 0.5f;
@@ -360,7 +357,7 @@ namespace Example
                 hud.RankText.gameObject, hud.GameMenuButton.gameObject, camButton.gameObject, hud.TimeTrial.gameObject
             };
             foreach (var go in hud.HideOnMenu)
-                go.AddComponent<Anim>();
+                Make.Slide(go);
 
             var menu = Systems.PanelPrefab("GameMenu");
             menu.AddComponent<Anim>();

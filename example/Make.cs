@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using fenladex.gui;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +11,8 @@ namespace Example
     /// </summary>
     public static class Make
     {
+        public static readonly Vector2 CanvasSize = new Vector2(1920, 1080);
+
         public static GameObject Obj(string name, Transform parent = null, params Type[] components)
         {
             var go = new GameObject(name);
@@ -39,6 +42,28 @@ namespace Example
             if (label != null)
                 Text("Text", button.transform, label);
             return button;
+        }
+
+        /// <summary>Hidden by sliding it left beyond the canvas's width, and back.</summary>
+        public static void Slide(GameObject go)
+        {
+            go.AddComponent<SlideInOut>().From = -CanvasSize.x;
+        }
+
+        /// <summary>The shadow camera that renders the objects below it into the child projector's texture.</summary>
+        public static void ShadowCamera(Transform parent, bool isMenu)
+        {
+            var shadow = Obj("ShadowCamera", parent, typeof(Camera));
+            shadow.transform.localPosition = new Vector3(0, 10, 0);
+            shadow.transform.localRotation = Quaternion.Euler(90, 0, 0);
+            Add<Projector>("Projector", shadow.transform);
+            var shadowRenderer = shadow.AddComponent<ShadowRenderer>();
+            shadowRenderer.IsMenu = isMenu;
+            shadowRenderer.ReplaceShader = Shader.Find("Shadow");
+            shadowRenderer.RendTexHigh = new RenderTexture(512, 512, 16);
+            shadowRenderer.RendTexLow = new RenderTexture(128, 128, 16);
+            shadowRenderer.RendTextMatHigh = new Material(Shader.Find("ShadowHigh")) { name = "ShadowHigh" };
+            shadowRenderer.RendTextMatLow = new Material(Shader.Find("ShadowLow")) { name = "ShadowLow" };
         }
 
         /// <summary>A music or sound button whose icon sprites are named NAME + "On" / "Off".</summary>

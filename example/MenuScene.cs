@@ -9,7 +9,7 @@ namespace Example
     /// <summary>The main menu: canvas with the Menu and its panel prefabs, the showcase forklift.</summary>
     public static class MenuScene
     {
-        public static void Build(bool demo)
+        public static void Build()
         {
             var cam = Make.Obj("Main Camera", null, typeof(Camera));
             cam.tag = "MainCamera";
@@ -21,12 +21,12 @@ namespace Example
 
             var canvas = Make.Obj("Canvas", null, typeof(RectTransform), typeof(Canvas));
             canvas.tag = "Canvas";
+            canvas.GetComponent<RectTransform>().sizeDelta = Make.CanvasSize;
             var c = canvas.transform;
             var logo = Make.Text("Logo", c, "Forklift");
-            logo.gameObject.AddComponent<Anim>();
+            Make.Slide(logo.gameObject);
             Make.Text("BuildVersion", c).gameObject.AddComponent<BuildVersionLabel>();
-            if (demo)
-                Make.Text("KillSwitch", c).gameObject.AddComponent<KillSwitch>();
+            Make.Text("KillSwitch", c).gameObject.AddComponent<KillSwitch>();
             Make.AudioBtn("MusicBtn", c, AudioButton.AudioGroup.Music);
             Make.AudioBtn("SoundBtn", c, AudioButton.AudioGroup.Sfx);
 
@@ -54,8 +54,9 @@ namespace Example
             customize.OptionSelectorPrefab = selector;
             customize.UnlockButton = Make.Button("UnlockBtn", menu.CustomizePanel.transform, "Unlock");
             customize.UnlockButton.gameObject.AddComponent<IAPButton>();
-            customize.UnlockButton.gameObject.AddComponent<Anim>();
+            Make.Slide(customize.UnlockButton.gameObject);
             menu.SettingsPanelPC = Panel("SettingsPanelPC", "Settings");
+            menu.SettingsPanelPC.AddComponent<SettingsPanelPC>();
             menu.CustomizePanelPC = Panel("CustomizePanelPC", "Customize");
             var customizePC = menu.CustomizePanelPC.AddComponent<CustomizePanelPC>();
             customizePC.ButtonContainer = Make.Obj("Options", menu.CustomizePanelPC.transform, typeof(RectTransform)).transform;
@@ -64,12 +65,13 @@ namespace Example
 
             Make.Obj("Subtitle", null, typeof(TextMesh)).AddComponent<RandomSubtitle>();
             Showcase();
+            Make.ShadowCamera(null, true);
         }
 
         static Button MenuBtn(string name, Transform parent, string label)
         {
             var button = Make.Button(name, parent, label);
-            button.gameObject.AddComponent<Anim>();
+            Make.Slide(button.gameObject);
             return button;
         }
 
@@ -133,7 +135,12 @@ namespace Example
         {
             var go = new GameObject("MenuForklift");
             var t = go.transform;
-            go.AddComponent<MenuForklift>().LightColor = Color.white;
+            // Added first so it starts (and copies the body's material) before MenuForklift switches it off and tints it.
+            var light = go.AddComponent<LightmapLightApproximatorV2>();
+            var body = Make.Add<MeshRenderer>("Body", t);
+            body.sharedMaterial = new Material(Shader.Find("Standard"));
+            light.AffectedRenderers = new List<Renderer> { body };
+            go.AddComponent<MenuForklift>().LightColor = new Color(0.6f, 0.6f, 0.5f);
             go.AddComponent<PhysicsRotator>();
             var box = go.AddComponent<BoxCollider>();
             box.center = new Vector3(0, 1, 0);
@@ -146,7 +153,6 @@ namespace Example
             go.AddComponent<ForceFeedback>();
             go.AddComponent<EngineAudio>();
             go.AddComponent<CollisionAudioExtra>();
-            go.AddComponent<LightmapLightApproximatorV2>();
 
             fork.Mast = Make.Obj("Mast", t).transform;
             fork.Mast.localPosition = new Vector3(0, 0, 1.2f);

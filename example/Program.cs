@@ -12,21 +12,18 @@ namespace Example
             var platform = OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
                 : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
             var data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "forklift-data");
-            bool demo = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--platform")
                     platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i], true);
                 else if (args[i] == "--data")
                     data = Path.GetFullPath(args[++i]);
-                else if (args[i] == "--demo")
-                    demo = true;
             }
 
             // The commands report the log lines; the engine need not echo them too.
             Engine.EchoLog = false;
             var output = Console.Out;
-            Game.Boot(platform, data, demo);
+            Game.Boot(platform, data);
             var commands = new Commands();
             output.Write(commands.Run("show"));
             string line;

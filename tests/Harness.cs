@@ -18,19 +18,39 @@ namespace Tests
             return Path.Combine(Path.GetTempPath(), "forklift-tests", Guid.NewGuid().ToString("N"));
         }
 
-        public static Commands Boot(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string data = null, bool demo = false)
+        public static Commands Boot(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string data = null)
         {
             Engine.EchoLog = false;
             Engine.RethrowExceptions = true;
-            Game.Boot(platform, data ?? NewData(), demo);
+            Game.Boot(platform, data ?? NewData());
             return new Commands();
+        }
+
+        /// <summary>
+        /// Presses the index-th active button of that name behind the menu's expiry dialog (invokes its onClick), then
+        /// reports the new log lines and the screen as a command does.
+        /// </summary>
+        public static string Press(Commands c, string name, int index = 1)
+        {
+            Engine.SceneObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Button>())
+                .Where(b => b != null).ElementAt(index - 1).onClick.Invoke();
+            Engine.Step();
+            Engine.Step();
+            return c.Run("show");
+        }
+
+        /// <summary>Flips a toggle behind the menu's expiry dialog.</summary>
+        public static void Flip(string name)
+        {
+            Obj(name).GetComponent<Toggle>().isOn ^= true;
+            Engine.Step();
         }
 
         /// <summary>Free play in the Level, from the menu's Play button.</summary>
         public static Commands Level(RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
         {
             var commands = Boot(platform);
-            commands.Run("click PlayBtn");
+            Press(commands, "PlayBtn");
             Engine.Run(1);
             return commands;
         }
@@ -50,8 +70,5 @@ namespace Tests
         public static Persistent Pers => Dependencies.Get<Persistent>();
         public static SavedData Save => Pers.SavedData;
         public static AchievementData Achi(AchievementType type) => Dependencies.Get<AchievementsManager>().GetAchievement(type);
-
-        public static void Hit(Pallet pallet, float speed)
-            => Engine.SendMessageTo(pallet.gameObject, "OnCollisionEnter", new Collision { relativeVelocity = new Vector3(0, 0, speed) });
     }
 }

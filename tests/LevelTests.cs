@@ -116,15 +116,15 @@ namespace Tests
         static List<string> Banners() => Texts("AnimatedText(Clone)");
 
         /// <summary>A touch on a phone control, offset in the controls camera's world units.</summary>
-        static void Touch(Commands c, string control, float dx, float dy, string phase)
+        static void Touch(Commands c, string control, float dx, float dy, string phase, int finger = 0)
         {
             var p = Obj("ControlsCamera").GetComponent<Camera>().WorldToScreenPoint(Obj(control).transform.position + new Vector3(dx, dy, 0));
-            c.Run(FormattableString.Invariant($"touch {p.x} {p.y} {phase}"));
+            c.Run(FormattableString.Invariant($"touch {p.x} {p.y} {phase} {finger}"));
         }
 
-        static void Press(Commands c, string pedal, float seconds)
+        static void Hold(Commands c, string pedal, float seconds, int finger = 0)
         {
-            Touch(c, pedal, 0, 1.4f, "Began");
+            Touch(c, pedal, 0, 1.4f, "Began", finger);
             Engine.Run(seconds);
         }
 
@@ -140,23 +140,32 @@ namespace Tests
             Assert.InRange(pallet.TimeSinceFirstForked, 3f, 4f);
             Assert.Equal(new[] { Say(pallet, "Impatient") }, Bubbles());
 
-            Hit(pallet, 9);
+            c.Run("hit Pallet(Clone) 9");
             Assert.Equal(3f, pallet.Damage, 3);
             Assert.Single(Bubbles());
             Engine.Run(4);
-            Hit(pallet, 2);
+            c.Run("hit Pallet(Clone) 2");
             Assert.Equal(3f, pallet.Damage, 3);
             Assert.Single(Bubbles());
-            Hit(pallet, 7);
+            c.Run("hit Pallet(Clone) 7");
             Assert.Equal(5f, pallet.Damage, 3);
             Assert.Equal(2, Bubbles().Count);
             Assert.Contains(Say(pallet, "Collision"), Bubbles());
 
+            // Scenery between the camera and the pallet hides the bubble.
+            Engine.Run(6);
+            Place(c, "PhysicsRotator", Vector3.Lerp(Camera.main.transform.position, pallet.transform.position, 0.5f));
+            c.Run("hit Pallet(Clone) 7");
+            Assert.Equal(2, Bubbles().Count);
+            Place(c, "PhysicsRotator", new Vector3(0, 0, -80));
+            c.Run("hit Pallet(Clone) 7");
+            Assert.Equal(3, Bubbles().Count);
+
             Deliver(c);
             Engine.Run(3);
             var popup = Obj("PalletDeliveredPopup(Clone)").GetComponent<PalletDeliveredPopup3D>();
-            Assert.Equal("-10", popup.StatsValue2.text);
-            Assert.Equal(100 - 10 - Mathf.RoundToInt(pallet.TimeSinceFirstForked * 0.5f), Save.Score);
+            Assert.Equal("-18", popup.StatsValue2.text);
+            Assert.Equal(100 - 18 - Mathf.RoundToInt(pallet.TimeSinceFirstForked * 0.5f), Save.Score);
         }
 
         [Fact]
@@ -195,6 +204,9 @@ namespace Tests
         public void DrivePC_AxesTurnWheelsDriveBrakeAndLiftTheForkReversible()
         {
             var c = Level();
+            c.Run("axis Vertical 0.5");
+            Engine.Run(0.5f);
+            Assert.Equal(125f, Wheel("FL").motorTorque);
             c.Run("axis Vertical 1");
             c.Run("axis Horizontal 1");
             c.Run("axis ForkVertical 1");
@@ -227,19 +239,21 @@ namespace Tests
         public void DrivePhone_TouchControlsDriveAndLiftLikeThePCAndFreezeUnderTheMenu()
         {
             var c = Level(RuntimePlatform.Android);
+            // The throttle stays held by its finger while another turns the wheel.
+            Hold(c, "ThrottlePedal", 1, 1);
             Touch(c, "SteeringWheel", 1.5f, 0, "Began");
             for (int a = 10; a <= 90; a += 10)
                 Touch(c, "SteeringWheel", 1.5f * Mathf.Cos(a * Mathf.Deg2Rad), 1.5f * Mathf.Sin(a * Mathf.Deg2Rad), "Moved");
             Engine.Step();
             Assert.Equal(22.5f, Wheel("RL").steerAngle, 1);
-            Touch(c, "SteeringWheel", 0, 1.5f, "Ended");
-
-            Press(c, "ThrottlePedal", 1);
             Assert.Equal(250f, Wheel("FL").motorTorque, 1);
+            Touch(c, "SteeringWheel", 0, 1.5f, "Ended");
+            Touch(c, "ThrottlePedal", 0, 1.4f, "Ended", 1);
+
             Touch(c, "DirectionSwitch", 0, 0, "Began");
-            Press(c, "ThrottlePedal", 1);
+            Hold(c, "ThrottlePedal", 1);
             Assert.Equal(-250f, Wheel("FL").motorTorque, 1);
-            Press(c, "BrakePedal", 1);
+            Hold(c, "BrakePedal", 1);
             Assert.Equal(50400f, Wheel("FL").brakeTorque, 0);
 
             Touch(c, "ForkStick", 0, 0, "Began");
@@ -249,7 +263,7 @@ namespace Tests
 
             c.Run("click GameMenuButton");
             Touch(c, "DirectionSwitch", 0, 0, "Began");
-            Press(c, "ThrottlePedal", 0.5f);
+            Hold(c, "ThrottlePedal", 0.5f);
             Assert.False(Find<Switch>().Status);
             Assert.Equal(0f, Find<Pedal>().Power, 2);
         }
@@ -287,8 +301,11 @@ namespace Tests
             Assert.NotNull(Obj("GameMenu(Clone)"));
             Assert.Equal(0f, Time.timeScale);
             Assert.True(Dependencies.Get<MusicPlayer>().LowPassFilter);
+            Engine.Run(0.5f);
+            Assert.DoesNotContain("[Text] Score: 0", c.Screen());
             c.Run("click CloseButton");
             Engine.Run(0.5f);
+            Assert.Contains("[Text] Score: 0", c.Screen());
             Assert.Null(Obj("GameMenu(Clone)"));
             Assert.Equal(1f, Time.timeScale);
             Assert.False(Dependencies.Get<MusicPlayer>().LowPassFilter);
@@ -361,13 +378,15 @@ namespace Tests
         public void TimeTrial_NeedsADeliveryThenCheckpointsCountedResultRecordSavedRetryAndClose()
         {
             var c = Boot();
-            Assert.Contains("Deliver a pallet in free play", c.Run("click TimeTrialBtn"));
+            // The message waits behind the expiry dialog, which comes back after it.
+            Press(c, "TimeTrialBtn");
+            Assert.Contains("Deliver a pallet in free play", c.Run("click OkBtn"));
             c.Run("click OkBtn");
             Engine.Run(1);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
             Save.PalletsDelivered = 1;
-            Assert.Contains("[Text] Stunt path", c.Run("click TimeTrialBtn"));
+            Assert.Contains("[Text] Stunt path", Press(c, "TimeTrialBtn"));
             c.Run("click Short path");
             Engine.Run(1);
             Assert.Equal(new Vector3(0, 0, -30), Forklift.position);
@@ -436,8 +455,11 @@ namespace Tests
         [Fact]
         public void Effects_GlowLightingShadowSkidsOperatorAndPlatforms()
         {
-            var c = FreePlay();
-            Engine.Run(0.5f);
+            var c = Level();
+            Assert.False(Obj("Headlights").activeSelf);
+            c.Run("click ContinueBtn");
+            Assert.True(Obj("Headlights").activeSelf);
+            Engine.Run(1);
             var glow = Pallet.transform.Find("PalletGlow(Clone)");
             Assert.Equal(new[] { "Mesh(Clone)" }, Enumerable.Range(0, glow.childCount).Select(i => glow.GetChild(i).name));
             Assert.Equal(12, glow.GetChild(0).gameObject.layer);
@@ -472,6 +494,17 @@ namespace Tests
             Engine.Run(1);
             Assert.NotEqual(moving, Obj("PlatformMoving").transform.position);
             Assert.NotEqual(rotating, Obj("PlatformRotating").transform.rotation);
+
+            // The menu's showcase takes its light colour; its shadow camera renders in high resolution on a phone too.
+            Boot(RuntimePlatform.Android);
+            Engine.Run(0.1f);
+            var body = Obj("Body").GetComponent<MeshRenderer>().sharedMaterial.color;
+            Assert.Equal(new Color(0.9f, 0.9f, 0.75f).ToString(), body.ToString());
+            var menuShadow = Find<ShadowRenderer>();
+            Assert.Same(menuShadow.RendTexHigh, menuShadow.GetComponent<Camera>().targetTexture);
+            renders = menuShadow.GetComponent<Camera>().RenderCount;
+            Engine.Step();
+            Assert.Equal(renders + 1, menuShadow.GetComponent<Camera>().RenderCount);
         }
 
         static void NextMission()
@@ -486,7 +519,7 @@ namespace Tests
         {
             var c = Boot();
             Save.PalletsDelivered = 4;
-            c.Run("click PlayBtn");
+            Press(c, "PlayBtn");
             Engine.Run(0.5f);
             var seen = new List<string>();
             for (int i = 0; i < 3; i++)

@@ -81,7 +81,7 @@ namespace Tests
             Achi(AchievementType.FirstSteps).Achived = 1;
             Achi(AchievementType.Wreck).Achived = 3;
             Achi(AchievementType.Experienced).Progress = 0.3f;
-            c.Run("click AchievementsBtn");
+            Press(c, "AchievementsBtn");
             Engine.Run(2);
             var entries = Obj("Entries").transform;
             Assert.Equal(8, entries.childCount);
@@ -96,20 +96,27 @@ namespace Tests
         public void CustomizePhone_PreviewsStorePartButKeepsItOnlyWhenPaid()
         {
             var c = Boot(RuntimePlatform.Android);
-            c.Run("click CustomizeBtn");
+            Press(c, "CustomizeBtn");
             Assert.Equal("HardHat(Clone)", Child("Hat"));
-            c.Run("click NextBtn");
+            Press(c, "NextBtn");
             Assert.Equal("Sombrero(Clone)", Child("Hat"));
             Assert.Equal("Unlock Sombrero", Obj("UnlockBtn").GetComponentInChildren<Text>().text);
             Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
 
-            Assert.Contains("Store stand-in: Sombrero unpaid", c.Run("click UnlockBtn"));
+            Assert.Contains("Store stand-in: Sombrero unpaid", Press(c, "UnlockBtn"));
             Assert.False(Save.HasProduct(ProductId.Sombrero));
             Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
+            // Picking back a part that is not sold slides the unlock button off the screen.
+            Press(c, "PrevBtn");
+            Engine.Run(1);
+            Assert.DoesNotContain("[Button] UnlockBtn", c.Screen());
+            Press(c, "NextBtn");
+            Engine.Run(1);
+            Assert.Contains("[Button] UnlockBtn", c.Screen());
             try
             {
                 StandInStoreController.AnswerPaid = true;
-                c.Run("click UnlockBtn");
+                Press(c, "UnlockBtn");
             }
             finally
             {
@@ -127,19 +134,19 @@ namespace Tests
             Achi(AchievementType.FirstSteps).Achived = 1;
             var decals = Obj("Decals").GetComponent<Renderer>();
             Assert.False(decals.enabled);
-            c.Run("click CustomizeBtn");
-            c.Run("click NextBtn");
+            Press(c, "CustomizeBtn");
+            Press(c, "NextBtn");
             Assert.Equal("Sombrero(Clone)", Child("Hat"));
             Assert.Equal("Unlock with the achievement \"Experienced\"", Text("UnlockText"));
             Assert.Equal(Customizables.HardHat, Save.CustomizeSettings.GetSetting(CustomizablePosition.Hat));
 
-            c.Run("click NextBtn 3");
+            Press(c, "NextBtn", 3);
             Assert.Equal("", Text("UnlockText"));
             Assert.Equal(Customizables.FlamesDecals, Save.CustomizeSettings.GetSetting(CustomizablePosition.Decals));
             Assert.True(decals.enabled);
             Assert.Equal("FlamesDecals", decals.material.mainTexture.name);
 
-            c.Run("click CloseBtn");
+            Press(c, "CloseBtn");
             Engine.Run(6);
             Assert.Null(Obj("CustomizePanelPC(Clone)"));
             Assert.Equal("HardHat(Clone)", Child("Hat"));
@@ -153,29 +160,30 @@ namespace Tests
         {
             var data = NewData();
             var c = Boot(RuntimePlatform.Android, data);
-            c.Run("click SettingsBtn");
-            c.Run("toggle PowerSaveToggle");
+            Press(c, "SettingsBtn");
+            Assert.Contains("PowerSaveToggle is covered", c.Run("toggle PowerSaveToggle"));
+            Flip("PowerSaveToggle");
             Assert.Equal(30, Application.targetFrameRate);
-            c.Run("toggle PowerSaveToggle");
+            Flip("PowerSaveToggle");
             Assert.Equal(60, Application.targetFrameRate);
-            c.Run("toggle PowerSaveToggle");
-            c.Run("toggle ForkReversalToggle");
+            Flip("PowerSaveToggle");
+            Flip("ForkReversalToggle");
             Assert.Equal(1, Save.Settings.ForkElevationReversal);
-            Assert.Contains("Store stand-in: restore found nothing", c.Run("click RestorePurchasesBtn"));
+            Assert.Contains("Store stand-in: restore found nothing", Press(c, "RestorePurchasesBtn"));
             Assert.Empty(Save.IAPProducts);
             Engine.Run(6);
 
             c = Boot(RuntimePlatform.Android, data);
             Assert.Equal(30, Application.targetFrameRate);
             Assert.Equal(1, Save.Settings.ForkElevationReversal);
-            Assert.Contains("[Toggle] ForkReversalToggle on", c.Run("click SettingsBtn"));
-            c.Run("click SettingsQuitBtn");
+            Assert.Contains("[Toggle] ForkReversalToggle on", Press(c, "SettingsBtn"));
+            Press(c, "SettingsQuitBtn");
             Assert.True(Application.QuitRequested);
 
             c = Boot();
-            c.Run("click SettingsBtn");
-            Assert.NotNull(Obj("SettingsPanelPC(Clone)"));
-            c.Run("click CloseBtn");
+            Press(c, "SettingsBtn");
+            Assert.NotNull(Obj("SettingsPanelPC(Clone)").GetComponent<SettingsPanelPC>());
+            Press(c, "CloseBtn");
             Engine.Run(1);
             Assert.Null(Obj("SettingsPanelPC(Clone)"));
         }
@@ -185,25 +193,27 @@ namespace Tests
         {
             var data = NewData();
             var c = Boot(RuntimePlatform.Android, data);
-            c.Run("click GameCenterBtn");
+            Press(c, "GameCenterBtn");
             Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
             Engine.Run(6);
             c = Boot(RuntimePlatform.Android, data);
             Assert.Equal(SavedData.SocialStatusType.Fail, Save.SocialStatus);
 
-            Assert.Contains("A forklift game by Example Studio", c.Run("click AboutBtn"));
+            Assert.Contains("A forklift game by Example Studio", Press(c, "AboutBtn"));
             c.Run("key Escape");
             Engine.Run(1);
             Assert.Null(Obj("AboutPanel(Clone)"));
             Assert.False(Application.QuitRequested);
 
-            c.Run("click MoreGamesBtn");
+            Press(c, "MoreGamesBtn");
             Assert.Equal(new[] { "http://play.google.com/store/search?q=pub:Example Studio Games" }, Application.OpenedUrls);
 
             Save.PalletsDelivered = 5;
-            Assert.Contains("[Text] Save game cleared", c.Run("key R+M"));
+            c.Run("key R+M");
             Assert.Equal(0, Save.PalletsDelivered);
             Assert.Equal(SavedData.SocialStatusType.Unknown, Save.SocialStatus);
+            // The message waits behind the expiry dialog, which comes back after it.
+            Assert.Contains("[Text] Save game cleared", c.Run("click OkBtn"));
 
             c.Run("key Escape");
             Assert.True(Application.QuitRequested);
@@ -217,8 +227,8 @@ namespace Tests
             var music = Dependencies.Get<MusicPlayer>();
             var source = music.GetComponents<AudioSource>().First(s => s.clip == music.Music);
             Assert.False(source.mute);
-            c.Run("click MusicBtn");
-            c.Run("click SoundBtn");
+            Press(c, "MusicBtn");
+            Press(c, "SoundBtn");
             Assert.False(Save.MusicEnabled);
             Assert.False(Save.SfxEnabled);
             Assert.True(source.mute);
@@ -230,7 +240,7 @@ namespace Tests
             Assert.False(Save.MusicEnabled);
             Assert.False(Save.SfxEnabled);
             Assert.Equal("SoundBtnOff", Obj("SoundBtn").GetComponent<Image>().sprite.name);
-            c.Run("click MusicBtn");
+            Press(c, "MusicBtn");
             Assert.True(Save.MusicEnabled);
             Assert.Equal("MusicBtnOn", Obj("MusicBtn").GetComponent<Image>().sprite.name);
         }
@@ -274,7 +284,7 @@ namespace Tests
         [Fact]
         public void Demo_ExpiryDialogReopensAndBlocksTheMenu()
         {
-            var c = Boot(demo: true);
+            var c = Boot();
             Assert.Matches(@"^-\d+ Days left on pre-release demo$", Text("KillSwitch"));
             Assert.Contains("This pre-release demo has expired!", c.Screen());
             Assert.Contains("PlayBtn is covered", c.Run("click PlayBtn"));

@@ -16,10 +16,10 @@ namespace Tests
         [Fact]
         public void ScoreCalculator_ClampedToZero()
         {
-            FreePlay();
+            var c = FreePlay();
             var pallet = Find<Pallet>();
             for (int i = 0; i < 6; i++)
-                Hit(pallet, 30);
+                c.Run("hit Pallet(Clone) 30");
             Assert.Equal(0, new ScoreCalculator(pallet).TotalScore);
         }
 
@@ -28,7 +28,7 @@ namespace Tests
         {
             var c = Boot();
             Save.PalletsDelivered = 1;
-            c.Run("click TimeTrialBtn");
+            Press(c, "TimeTrialBtn");
             c.Run("click Short path");
             Engine.Run(1);
             Assert.True(Record(50, 60));

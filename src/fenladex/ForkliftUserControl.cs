@@ -102,12 +102,17 @@ namespace fenladex {
 			return input;
 		}
 
+		// A held axis gives its own value; once released, the last value eases back to zero.
+		float AxisOrDamp (float last, float axis) {
+			return axis != 0 ? axis : DampInput (last);
+		}
+
 		void PCInput () {
-			input.Steer = DampInput (input.Steer) + Input.GetAxis ("Horizontal");
-			input.Throttle = DampInput (input.Throttle) + Input.GetAxis ("Vertical");
-			input.Brake = DampInput (input.Brake) + Input.GetAxis ("Jump");
-			input.ForkVertical = DampInput (input.ForkVertical) - Input.GetAxis ("ForkVertical") * (float)gameSettings.ForkElevationReversal;
-			input.ForkSide = DampInput (input.ForkSide) + Input.GetAxis ("ForkSide");
+			input.Steer = AxisOrDamp (input.Steer, Input.GetAxis ("Horizontal"));
+			input.Throttle = AxisOrDamp (input.Throttle, Input.GetAxis ("Vertical"));
+			input.Brake = AxisOrDamp (input.Brake, Input.GetAxis ("Jump"));
+			input.ForkVertical = AxisOrDamp (input.ForkVertical, -Input.GetAxis ("ForkVertical") * (float)gameSettings.ForkElevationReversal);
+			input.ForkSide = AxisOrDamp (input.ForkSide, Input.GetAxis ("ForkSide"));
 			input.Clamp ();
 		}
 

@@ -14,7 +14,7 @@ namespace Rewired.UI.ControlMapper
 {
     public class ControlMapper : MonoBehaviour
     {
-        // Non-Unity: the screen's own close button (set by the start's prefab); a click closes and saves.
+        // Non-Unity: the screen's own close button (set by the start's prefab); a click closes the screen (nothing is saved here).
         public Button CloseButton;
 
         public event Action ScreenClosedEvent;

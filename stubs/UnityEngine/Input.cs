@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -25,23 +24,21 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Touch[] current = new Touch[0];
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
         public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
-        public static Touch[] touches => (Touch[])current.Clone();
 
-        // Non-Unity setters. A press sets GetKeyDown for the next frame only; a release sets GetKeyUp.
+        // Non-Unity setters. A press sets GetKeyDown for the next frame only.
         public static void SetKey(KeyCode key, bool isDown)
         {
             if (isDown && held.Add(key)) down.Add(key);
-            if (!isDown && held.Remove(key)) up.Add(key);
+            if (!isDown) held.Remove(key);
         }
 
         public static void SetAxis(string name, float value) => axes[name] = value;
@@ -52,9 +49,8 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            up.Clear();
             current = current.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
-                .Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();
+                .Select(t => { t.phase = TouchPhase.Stationary; return t; }).ToArray();
         }
 
         internal static void Reset()

@@ -57,10 +57,11 @@ namespace Example
                     break;
                 case "toggle":
                     var toggle = All<Toggle>().FirstOrDefault(x => x.gameObject.name == a[1]);
+                    var toggleCover = toggle == null ? null : Cover(toggle);
                     if (toggle == null)
                         reply = "no toggle " + a[1];
-                    else if (Cover(toggle) != null)
-                        reply = a[1] + " is covered by " + Cover(toggle).name;
+                    else if (toggleCover != null)
+                        reply = a[1] + " is covered by " + toggleCover.name;
                     else
                         toggle.isOn = !toggle.isOn;
                     Steps(2);

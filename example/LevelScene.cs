@@ -22,7 +22,7 @@ namespace Example
 
         public static void Build()
         {
-            mat = Material("Standard");
+            mat = Make.Material("Standard");
             // Time runs again when the level reloads from the paused game menu.
             Make.Add<InitMenu>("Init");
 
@@ -69,7 +69,7 @@ namespace Example
             fx.PalletFxPrefab = Engine.NewPrefab("PalletGlow");
             var glow = fx.PalletFxPrefab.AddComponent<AdvancedGlowEffect>();
             glow.SkipName = "Helper";
-            glow.EffectMaterial = Material("Glow");
+            glow.EffectMaterial = Make.Material("Glow");
             glow.AssignLayer = GlowLayer;
 
             var spots = Make.Add<ForkliftPositions>("ForkliftPositions");
@@ -175,7 +175,7 @@ namespace Example
             forkController.ForkAudioSource.clip = Systems.Clip("Fork");
             forkController.HelperRenderer = Renderer("Helper", fork.transform, 0, 0, 1);
             forkController.VerticalHelper = Make.Obj("VerticalHelper", fork.transform);
-            forkController.HelperMaterial = Material("Helper");
+            forkController.HelperMaterial = Make.Material("Helper");
             forkController.InactiveHelper = Texture(Color.white);
             forkController.ActiveHelper = Texture(Color.green);
 
@@ -245,8 +245,8 @@ namespace Example
             var target = Engine.NewPrefab("PalletTarget");
             target.AddComponent<MeshRenderer>().sharedMaterial = mat;
             var palletTarget = target.AddComponent<PalletTarget>();
-            palletTarget.InactiveMaterial = Material("TargetInactive");
-            palletTarget.ActiveMaterial = Material("TargetActive");
+            palletTarget.InactiveMaterial = Make.Material("TargetInactive");
+            palletTarget.ActiveMaterial = Make.Material("TargetActive");
             Make.Add<PalletManager>("PalletManager").PalletTargetPrefab = target;
 
             var bubble = Engine.NewPrefab("SpeechBubble");
@@ -292,8 +292,9 @@ namespace Example
             pallet.HelperRenderer = Renderer("Helper", go.transform, 0, 0.06f, -1);
             pallet.PalletType = type;
             pallet.SkillLevel = skill;
-            go.GetComponent<SpeechBubbleController>().SpeechBubblePrefab = bubble;
-            go.GetComponent<SpeechBubbleController>().Mask = 1 << SceneryLayer;
+            var speech = go.GetComponent<SpeechBubbleController>();
+            speech.SpeechBubblePrefab = bubble;
+            speech.Mask = 1 << SceneryLayer;
             var light = go.AddComponent<LightmapLightApproximatorV2>();
             light.Mask = 1;
             light.UpdateInterval = 0.5f;
@@ -453,11 +454,6 @@ namespace Example
             var r = Spot(name, parent, x, y, z).gameObject.AddComponent<MeshRenderer>();
             r.sharedMaterial = mat;
             return r;
-        }
-
-        static Material Material(string name)
-        {
-            return new Material(Shader.Find(name)) { name = name };
         }
 
         static Texture2D Texture(Color color)

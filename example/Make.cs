@@ -62,8 +62,14 @@ namespace Example
             shadowRenderer.ReplaceShader = Shader.Find("Shadow");
             shadowRenderer.RendTexHigh = new RenderTexture(512, 512, 16);
             shadowRenderer.RendTexLow = new RenderTexture(128, 128, 16);
-            shadowRenderer.RendTextMatHigh = new Material(Shader.Find("ShadowHigh")) { name = "ShadowHigh" };
-            shadowRenderer.RendTextMatLow = new Material(Shader.Find("ShadowLow")) { name = "ShadowLow" };
+            shadowRenderer.RendTextMatHigh = Material("ShadowHigh");
+            shadowRenderer.RendTextMatLow = Material("ShadowLow");
+        }
+
+        /// <summary>A material of the named shader, with that name.</summary>
+        public static Material Material(string name)
+        {
+            return new Material(Shader.Find(name)) { name = name };
         }
 
         /// <summary>A music or sound button whose icon sprites are named NAME + "On" / "Off".</summary>

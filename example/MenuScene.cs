@@ -138,7 +138,7 @@ namespace Example
             // Added first so it starts (and copies the body's material) before MenuForklift switches it off and tints it.
             var light = go.AddComponent<LightmapLightApproximatorV2>();
             var body = Make.Add<MeshRenderer>("Body", t);
-            body.sharedMaterial = new Material(Shader.Find("Standard"));
+            body.sharedMaterial = Make.Material("Standard");
             light.AffectedRenderers = new List<Renderer> { body };
             go.AddComponent<MenuForklift>().LightColor = new Color(0.6f, 0.6f, 0.5f);
             go.AddComponent<PhysicsRotator>();

@@ -70,7 +70,7 @@ namespace Example
             var glow = fx.PalletFxPrefab.AddComponent<AdvancedGlowEffect>();
             glow.SkipName = "Helper";
             glow.EffectMaterial = Make.Material("Glow");
-            glow.AssignLayer = GlowLayer;
+            glow.AssignLayer = 1 << GlowLayer;
 
             var spots = Make.Add<ForkliftPositions>("ForkliftPositions");
             spots.Positions.Add(Spot("ForkliftPosition1", spots.transform, 0, 0, 0));

@@ -39,6 +39,7 @@ public class AchievementsPanel : MonoBehaviour
         float x = -colWidth * 1 + 5;
         float y = startX;
         int page = 0;
+        int shown = 0;
         for (int i=0; i < display.Length; i++)
         {
             var ach = display[i];
@@ -112,7 +113,7 @@ public class AchievementsPanel : MonoBehaviour
 
             y -= lineHeight;
             // After every fourth entry, the next row starts a new column at the top.
-            if ((i + 1) % linesPerPage == 0)
+            if (++shown % linesPerPage == 0)
             {
                 page += 1;
                 x += colWidth;

@@ -86,7 +86,8 @@ public class MenuRotator : MonoBehaviour
                 if (v2.magnitude > this.WheelRadius * 0.1f && t.Phase != TouchPhase.Canceled)
                 {
                     Debug.DrawLine(rayHitPoint, this.transform.position, Color.red, 0.1f);
-                    this.angularVelocity = angle - this.lastAngle;
+                    // Wrapped to the shortest turn, as Atan2 jumps by 2*PI at +/-PI.
+                    this.angularVelocity = Mathf.Repeat(angle - this.lastAngle + Mathf.PI, Mathf.PI * 2) - Mathf.PI;
                     // Clamped to ±0.1 rad per frame by default.
                     this.angularVelocity = Mathf.Clamp(this.angularVelocity, -this.AngularVelocityLimits, this.AngularVelocityLimits);
                 }

@@ -139,7 +139,7 @@ public class PalletManager : MonoBehaviour, IMeventListener<Mevent>
 			}
 
 		    // When every try fails, nothing spawns this frame and the search repeats next frame.
-		    if (safetyCounter >= 120)
+		    if (safetyCounter > 120)
 		        return;
 
 			var pallet = Instantiate(palletPrefab);

@@ -20,14 +20,14 @@ public class PalletTarget : MonoBehaviour
 	/// </summary>
 	public void PalletInRange(bool inRange)
 	{
-		// Reading .material creates a per-renderer instance, so this comparison may never match
-		// the shared asset.
-		if (inRange && meshRenders[0].material != ActiveMaterial)
+		// Compared by sharedMaterial: reading .material would create a per-renderer instance that
+		// never matches the asset.
+		if (inRange && meshRenders[0].sharedMaterial != ActiveMaterial)
 		{
 			foreach (var meshRender in meshRenders)
 				meshRender.material = ActiveMaterial;
 		}
-		else if (!inRange && meshRenders[0].material != InactiveMaterial)
+		else if (!inRange && meshRenders[0].sharedMaterial != InactiveMaterial)
 		{
 			foreach (var meshRender in meshRenders)
 				meshRender.material = InactiveMaterial;

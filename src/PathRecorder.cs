@@ -71,7 +71,7 @@ public class PathRecorder : MonoBehaviour, IMeventListener<Mevent>
             // A sample is stored only when the forklift moved more than SampleThresholdPosition or
             // the fork moved more than SampleThresholdFork since the last stored sample.
             if((curPos - lastEntry.Pos).magnitude > SampleThresholdPosition
-                || Mathf.Abs(forkRelativeToFloor - lastEntry.Fork) > SampleThresholdFork)
+                || Mathf.Abs(forkRelativeToFloor - Mathf.Abs(lastEntry.Fork)) > SampleThresholdFork)
             {
                 lastEntry.Pos = curPos;
                 lastEntry.Rotation = trans.rotation.eulerAngles; //Quaternion doesn't serialize correctly

@@ -40,8 +40,8 @@ public class PlatformRotating : MonoBehaviour {
                 // begins.
                 animationTime = -RotationIdleTime;
                 rotateCount++;
-                // The next half-turn starts from the actual angle reached, so the turns add up.
-                rotateFrom = transform.localRotation.eulerAngles.z;
+                // The next half-turn starts from the angle this one ends on, so the turns add up.
+                rotateFrom += rotateTo;
             }
             
         }

@@ -14,7 +14,7 @@ public class TimeTrialResult : MonoBehaviour {
 	void Start () {
 		Mevent mevent = GetComponent<Link>().Get<Mevent>();
 		TimeText.text = StopWatch.FormatTime(mevent.TimeTrialResult, true);
-        PriorTimeText.text = StopWatch.FormatTime(mevent.TimeTrialPriorRecord, true);
+        PriorTimeText.text = mevent.TimeTrialPriorRecord < 0 ? "" : StopWatch.FormatTime(mevent.TimeTrialPriorRecord, true);
 
         // A negative prior time means no earlier record, so any finished run counts as a new
         // record.

@@ -459,9 +459,12 @@ namespace Tests
             Assert.False(Obj("Headlights").activeSelf);
             c.Run("click ContinueBtn");
             Assert.True(Obj("Headlights").activeSelf);
+            // A mesh with a mesh of its own below it: each is copied once.
+            new GameObject("Load", typeof(MeshRenderer)).transform.SetParent(Pallet.transform.Find("Mesh"), false);
             Engine.Run(1);
             var glow = Pallet.transform.Find("PalletGlow(Clone)");
-            Assert.Equal(new[] { "Mesh(Clone)" }, Enumerable.Range(0, glow.childCount).Select(i => glow.GetChild(i).name));
+            Assert.Equal(new[] { "Mesh(Clone)", "Load(Clone)" }, Enumerable.Range(0, glow.childCount).Select(i => glow.GetChild(i).name));
+            Assert.Equal(0, glow.GetChild(0).childCount);
             Assert.Equal(12, glow.GetChild(0).gameObject.layer);
             Assert.Equal("Glow", glow.GetChild(0).GetComponent<MeshRenderer>().sharedMaterial.name);
 

@@ -72,7 +72,8 @@ namespace fenladex {
             if (BreakPedal.Power > .2f) {
 				input.Brake += BreakPedal.Power;
 			}
-			input.Steer += steeringWheel.Rotation;
+			if (steeringWheel != null)
+				input.Steer += steeringWheel.Rotation;
 
 			// DirectionSwitch picks the pedal's sign: forward when Status is true.
 			if (DirectionSwitch.Status)

@@ -61,7 +61,7 @@ public class AchievementsPanel : MonoBehaviour
                 continue;
             }
 
-            GameObject entry = (GameObject)Instantiate(EntryPrefab);
+            GameObject entry = Instantiate(EntryPrefab);
 
             RectTransform rt = entry.GetComponent<RectTransform>();
             rt.SetParent(EntriesContainer, false);

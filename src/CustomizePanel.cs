@@ -55,7 +55,7 @@ public class CustomizePanel : MonoBehaviour
             if (position == CustomizablePosition.Fork)
                 continue;
 
-            var newGo = Instantiate(OptionSelectorPrefab) as GameObject;
+            var newGo = Instantiate(OptionSelectorPrefab);
             newGo.transform.SetParent(ButtonContainer, false);
 
             var options = new List<KeyValuePair<int, string>>();

@@ -40,7 +40,7 @@ public class CustomizePanelPC : MonoBehaviour
             if (position == CustomizablePosition.Fork)
                 continue;
 
-            var newGo = Instantiate(OptionSelectorPrefab) as GameObject;
+            var newGo = Instantiate(OptionSelectorPrefab);
             newGo.transform.SetParent(ButtonContainer, false);
 
             var options = new List<KeyValuePair<int, string>>();

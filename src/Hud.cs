@@ -175,7 +175,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
 
         //Flavor text
         GameObject goFlavor = Instantiate(PalletDeliveredFlavorTextPrefab);
-        goFlavor.GetComponent<Link>().Set((Pallet)mevent.Pallet);
+        goFlavor.GetComponent<Link>().Set(mevent.Pallet);
         goFlavor.transform.SetParent(canvasTrans, false);
 
         while (time < 2.65f)
@@ -187,7 +187,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
         // The 3D delivery popup goes under the ControlsCamera object, 2.65 seconds after the
         // flavor text.
         GameObject go = Instantiate(PalletDeliveredPrefab);
-        go.GetComponent<Link>().Set((Mevent)mevent);
+        go.GetComponent<Link>().Set(mevent);
         go.transform.SetParent(GameObject.Find("ControlsCamera").transform, false);
         go.transform.localPosition = Vector3.zero;
 

@@ -50,7 +50,7 @@ public class JoyStick : BaseController {
 			for ( int i=0; i < touchInput.TouchCount; i++) {
 				TouchInput.TouchPoint touchPoint = touchInput.Touches[i];
 				if (touchPoint.Phase == TouchPhase.Began) {
-					Ray ray = guiCamera.ScreenPointToRay((Vector2)touchPoint.Position);
+					Ray ray = guiCamera.ScreenPointToRay(touchPoint.Position);
 					RaycastHit hitinfo;
 					if (collider.Raycast(ray, out hitinfo, 100)) {
 						fingerId = touchPoint.FingerId;
@@ -59,7 +59,7 @@ public class JoyStick : BaseController {
 					
 				} else if (touchPoint.FingerId == fingerId) {
 					
-					Vector3 worldPos = (Vector3)touchPoint.Position;
+					Vector3 worldPos = touchPoint.Position;
 					Vector3 dif = worldPos - fingerDownAt;
 					
 					// The drag is measured in screen heights, so it feels the same on any

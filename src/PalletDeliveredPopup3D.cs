@@ -19,7 +19,7 @@ public class PalletDeliveredPopup3D : MonoBehaviour
         var mevent = GetComponent<Link>().Get<Mevent>();
 
         //Time since first forked!
-        var pallet = (Pallet) mevent.Pallet;
+        var pallet = mevent.Pallet;
         ScoreCalculator scoreCalc = new ScoreCalculator(pallet);
 
         //Set texts

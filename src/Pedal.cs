@@ -48,7 +48,7 @@ public class Pedal : BaseController {
 			for ( int i=0; i < touchInput.TouchCount; i++) {
 				TouchInput.TouchPoint touchPoint = touchInput.Touches[i];
 				if (touchPoint.Phase == TouchPhase.Began) {
-					Ray ray = guiCamera.ScreenPointToRay((Vector2)touchPoint.Position);
+					Ray ray = guiCamera.ScreenPointToRay(touchPoint.Position);
 					RaycastHit hitinfo;
 					if (collider.Raycast(ray, out hitinfo, 100)) {
 						fingerId = touchPoint.FingerId;
@@ -58,7 +58,7 @@ public class Pedal : BaseController {
 				} else if (touchPoint.FingerId == fingerId) {
 					foundTouchOnPedal = true;
 					
-					Vector3 worldPos = guiCamera.ScreenToWorldPoint((Vector2)touchPoint.Position);
+					Vector3 worldPos = guiCamera.ScreenToWorldPoint(touchPoint.Position);
 
 					Vector3 colliderCenter = collider.bounds.center;
 					// Shifting the reference point up means a finger held at the pedal centre

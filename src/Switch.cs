@@ -28,7 +28,7 @@ public class Switch : BaseController {
 				// The switch toggles only when a touch begins, so holding a finger on it does not
 				// flip it again.
 				if (touchPoint.Phase == TouchPhase.Began) {
-					Ray ray = guiCamera.ScreenPointToRay((Vector2)touchPoint.Position);
+					Ray ray = guiCamera.ScreenPointToRay(touchPoint.Position);
 					RaycastHit hitinfo;
 					if (collider.Raycast(ray, out hitinfo, 100)) {
 						Status = !Status;

@@ -30,7 +30,7 @@ public class TimeTrialSelector : MonoBehaviour {
         List<GameObject> buttons = new List<GameObject>();
         foreach (var path in paths)
         {
-            GameObject btnObj = (GameObject)Instantiate(template);
+            GameObject btnObj = Instantiate(template);
             btnObj.transform.SetParent(ButtonLayout.transform, false);
             btnObj.GetComponentInChildren<UnityEngine.UI.Text>().text = Localization.Get(path.ToString());
 

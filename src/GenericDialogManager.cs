@@ -59,8 +59,7 @@ public class GenericDialogManager : MonoBehaviour
         GameObject dialogGO = Instantiate(DialogPrefab);
         dialogGO.transform.SetParent(Canvas.transform, false);
         dialogGO.transform.Find("Message").GetComponent<Text>().text = dialog.Message;
-        var button = dialogGO.GetComponentInChildren<Button>().onClick;
-        button.AddListener(() =>
+        dialogGO.GetComponentInChildren<Button>().onClick.AddListener(() =>
         {
             OnButton(dialog);
         });

@@ -70,7 +70,7 @@ public class Instructions : MonoBehaviour {
         Vector2 startPos = v;
         startPos.y -= 600;
         NextBtn.transform.localPosition = startPos;
-        var tw = NextBtn.transform.DOLocalMoveY(v.y, 0.4f)
+        NextBtn.transform.DOLocalMoveY(v.y, 0.4f)
             .SetDelay(0.25f).SetEase(Ease.OutCubic);
 
         // Only the last step changes the label to done; it is not changed back on restart.

@@ -49,10 +49,9 @@ public class Menu : MonoBehaviour
                 continue;
             }
 
-            var btnRef = btn; // hack, needed because of anonymous variable access
             btn.onClick.AddListener(() =>
             {
-                this.OnButton(btnRef);
+                this.OnButton(btn);
             });
         }
 

@@ -40,9 +40,7 @@ public class ShadowRenderer : MonoBehaviour {
 
 
         // Direction is read once, so rotating the camera later does not update the projector.
-        var forward = (Vector4)transform.forward;
-
-        projector.material.SetVector("_ProjectorForward", forward);
+        projector.material.SetVector("_ProjectorForward", transform.forward);
     }
 
     void LateUpdate()

@@ -79,9 +79,8 @@ public class SpeechBubbleController : MonoBehaviour
 	{
 		age += Time.deltaTime;
 
-		bool warn = true;
 		// Keeps trying every frame until an impatient bubble actually shows, then stops.
-		if (!ImpatientDone && age > AgeThreshold && warn)
+		if (!ImpatientDone && age > AgeThreshold)
 			ImpatientDone = SpeechBubble(SpeechType.Impatient);
 	}
 }

@@ -34,14 +34,10 @@ public class TimeTrialSelector : MonoBehaviour {
             btnObj.transform.SetParent(ButtonLayout.transform, false);
             btnObj.GetComponentInChildren<UnityEngine.UI.Text>().text = Localization.Get(path.ToString());
 
-            // Copied into a local so each listener captures its own path rather than the shared
-            // loop variable.
-            TimeTrialPathId localId = path;
-    
             btnObj.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(delegate
             {
-                Debug.Log(localId.ToString());
-                deferred.Resolve(localId);
+                Debug.Log(path.ToString());
+                deferred.Resolve(path);
                 GameObject.Destroy(this.gameObject);
             });
 

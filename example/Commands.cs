@@ -166,13 +166,13 @@ namespace Example
         }
 
         /// <summary>A full-screen raycast-blocking panel drawn after the button or toggle under the same root.</summary>
-        static GameObject Cover(Selectable button)
+        static GameObject Cover(Selectable control)
         {
-            var root = button.transform;
+            var root = control.transform;
             while (root.parent != null)
                 root = root.parent;
             var all = Walk(root).ToList();
-            for (int i = all.IndexOf(button.gameObject) + 1; i < all.Count; i++)
+            for (int i = all.IndexOf(control.gameObject) + 1; i < all.Count; i++)
             {
                 var go = all[i];
                 var image = go.GetComponent<Image>();

@@ -31,13 +31,13 @@ public class AchievementsPanel : MonoBehaviour
         // Layout values are in UI units; each page holds four rows and is one column wide.
         float lineHeight = 80;
         float colWidth = 385;
-        float startX = lineHeight * 1.5f;
+        float startY = lineHeight * 1.5f;
         int linesPerPage = 4;
 
         // The first column sits one column width left of the container's origin, with a 5 unit
         // margin.
         float x = -colWidth * 1 + 5;
-        float y = startX;
+        float y = startY;
         int page = 0;
         int shown = 0;
         for (int i=0; i < display.Length; i++)
@@ -117,7 +117,7 @@ public class AchievementsPanel : MonoBehaviour
             {
                 page += 1;
                 x += colWidth;
-                y = startX;
+                y = startY;
             }
         }
 	}

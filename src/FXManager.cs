@@ -41,8 +41,8 @@ public class FXManager : MonoBehaviour, IMeventListener<Mevent>
         if (mevent.Type == Mevent.MeventType.PalletDestroyed)
         {
             var pallet = mevent.Pallet;
-            var palletFX = GameObject.Instantiate(PalletDestroyedPrefab);
-            palletFX.transform.position = pallet.VisualCenter.position;
+            var destroyedFx = GameObject.Instantiate(PalletDestroyedPrefab);
+            destroyedFx.transform.position = pallet.VisualCenter.position;
         }
         else if (mevent.Type == Mevent.MeventType.MissionCompleted)
         {
@@ -69,10 +69,10 @@ public class FXManager : MonoBehaviour, IMeventListener<Mevent>
     {
         var pallet = mevent.Pallet;
         yield return null;
-        var palletFX = GameObject.Instantiate(PalletDeliveredPrefab);
-        palletFX.transform.position = pallet.transform.position;
+        var deliveredFx = GameObject.Instantiate(PalletDeliveredPrefab);
+        deliveredFx.transform.position = pallet.transform.position;
         yield return null;
-        pallet.transform.SetParent(palletFX.transform.Find("PalletContainer"));
+        pallet.transform.SetParent(deliveredFx.transform.Find("PalletContainer"));
     }
 
 }

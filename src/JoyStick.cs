@@ -59,8 +59,8 @@ public class JoyStick : BaseController {
 					
 				} else if (touchPoint.FingerId == fingerId) {
 					
-					Vector3 worldPos = touchPoint.Position;
-					Vector3 dif = worldPos - fingerDownAt;
+					Vector3 screenPos = touchPoint.Position;
+					Vector3 dif = screenPos - fingerDownAt;
 					
 					// The drag is measured in screen heights, so it feels the same on any
 					// resolution before AngleMul scales it.

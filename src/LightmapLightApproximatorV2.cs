@@ -106,13 +106,13 @@ public class LightmapLightApproximatorV2 : MonoBehaviour
 
                     Texture2D lightmap = lightmapData.lightmapColor;
 
-                    var x = raycastHit.lightmapCoord;
+                    var coord = raycastHit.lightmapCoord;
 
-                    x.x *= lightmap.width;
-                    x.y *= lightmap.height;
+                    coord.x *= lightmap.width;
+                    coord.y *= lightmap.height;
 
                     // Reading pixels needs the lightmap texture to be readable.
-                    var c = lightmap.GetPixel((int)x.x, (int)x.y);
+                    var c = lightmap.GetPixel((int)coord.x, (int)coord.y);
 
                     avgLight += c;
                     count++;

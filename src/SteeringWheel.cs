@@ -85,9 +85,9 @@ public class SteeringWheel : BaseController
                 foundTouchOnWheel = true;
                 Vector3 worldPos = guiCamera.ScreenToWorldPoint(touchPoint.Position);
                 Vector3 dif = worldPos - transform.position;
-                Vector2 fingerAngle = new Vector2(dif.x, dif.y);
+                Vector2 fingerOffset = new Vector2(dif.x, dif.y);
 
-                float angle = Mathf.Atan2(fingerAngle.y, fingerAngle.x);
+                float angle = Mathf.Atan2(fingerOffset.y, fingerOffset.x);
                 if (touchPoint.Phase == TouchPhase.Began)
                 {
                     lastAngle = angle;
@@ -95,7 +95,7 @@ public class SteeringWheel : BaseController
 
                 // Touches near the hub are ignored because small positions give unstable angles
                 // from Atan2.
-                if (fingerAngle.magnitude > WheelRadius / 2)
+                if (fingerOffset.magnitude > WheelRadius / 2)
                 {
                     Debug.DrawLine(worldPos, transform.position, Color.red);
                     float difAngle = angle - lastAngle;

@@ -165,7 +165,7 @@ namespace Tests
             Engine.Run(3);
             var popup = Obj("PalletDeliveredPopup(Clone)").GetComponent<PalletDeliveredPopup3D>();
             Assert.Equal("-18", popup.StatsValue2.text);
-            Assert.Equal(100 - 18 - Mathf.RoundToInt(pallet.TimeSinceFirstForked * 0.5f), Save.Score);
+            Assert.Equal(ScoreCalculator.MaxPalletScore - 18 - Mathf.RoundToInt(pallet.TimeSinceFirstForked * 0.5f), Save.Score);
         }
 
         [Fact]
@@ -501,8 +501,8 @@ namespace Tests
             // The menu's showcase takes its light colour; its shadow camera renders in high resolution on a phone too.
             Boot(RuntimePlatform.Android);
             Engine.Run(0.1f);
-            var body = Obj("Body").GetComponent<MeshRenderer>().sharedMaterial.color;
-            Assert.Equal(new Color(0.9f, 0.9f, 0.75f).ToString(), body.ToString());
+            tint = Obj("Body").GetComponent<MeshRenderer>().sharedMaterial.color;
+            Assert.Equal(new Color(0.9f, 0.9f, 0.75f).ToString(), tint.ToString());
             var menuShadow = Find<ShadowRenderer>();
             Assert.Same(menuShadow.RendTexHigh, menuShadow.GetComponent<Camera>().targetTexture);
             renders = menuShadow.GetComponent<Camera>().RenderCount;
